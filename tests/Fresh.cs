@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,14 +12,20 @@ using Xunit;
 /// </summary>
 public static class Fresh
 {
+    static Dictionary<FieldInfo, object> stored;
+
     public static void Start()
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         PlayerLoop.Clear();
-        foreach (System.Type t in new[] { typeof(Main), typeof(HowTo), typeof(BalisticController) })
-            t.TypeInitializer?.Invoke(null, null);
-        HowTo.tourrelleStaticX = HowTo.tourrelleStaticY = 0;
-        HowTo.spotterShow = false;
+        if (stored == null)
+        {
+            stored = new Dictionary<FieldInfo, object>();
+            foreach (System.Type t in new[] { typeof(Main), typeof(HowTo), typeof(BalisticController) })
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Static))
+                    stored[f] = f.GetValue(null);
+        }
+        foreach (var pair in stored) pair.Key.SetValue(null, pair.Value);
         SceneManager.requestedScenes.Clear();
         AudioSource.played.Clear();
     }

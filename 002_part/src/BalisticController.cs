@@ -1294,7 +1294,7 @@ public class BalisticController : MonoBehaviour
     }
     public void changeWindDefaultUnit(bool newWindDefaultUnit)
     {
-       
+        windDefaultUnit = newWindDefaultUnit;
     }
 
     public void changeDistanceDefaultUnit(bool newDistanceDefaultUnit)

@@ -87,6 +87,7 @@ public class Calculator : MonoBehaviour
 
         public void SetDecallageY(float distance)
         {
+            valDecallageY = distance;
         }
 
         #endregion
