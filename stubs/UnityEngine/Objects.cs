@@ -54,6 +54,12 @@ namespace UnityEngine {
 				if (go.activeInHierarchy && go.GetComponent(type) is Component c) return c;
 			return null;
 		}
+		public static T[] FindObjectsOfType<T>() where T : Object {
+			List<T> list = new List<T>();
+			foreach (GameObject go in GameObject.all)
+				if (go.activeInHierarchy) list.AddRange(go.GetComponents<T>());
+			return list.ToArray();
+		}
 
 		static Object InstantiateObject(Object original) {
 			if (original is GameObject go) return go.Clone();
@@ -96,6 +102,14 @@ namespace UnityEngine {
 			if (value) PlayerLoop.Awaken(this);
 		}
 
+		public static GameObject CreatePrimitive(PrimitiveType type) {
+			GameObject go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Cube();
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+			go.AddComponent<BoxCollider>();
+			return go;
+		}
+
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -121,11 +135,11 @@ namespace UnityEngine {
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.FindAllInChildren<T>(includeInactive); }
 
 		internal override void DestroyNow() {
+			base.DestroyNow();
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
 			foreach (Component c in components.ToArray()) c.DestroyNow();
 			if (transform.parent != null) transform.parent.children.Remove(transform);
 			all.Remove(this);
-			base.DestroyNow();
 		}
 
 		// Copies the hierarchy with its components; references inside it point at the copies.
@@ -192,6 +206,7 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T>() { return transform.FindInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.FindAllInChildren<T>(includeInactive); }
 		internal override void DestroyNow() {
+			if (destroyed) return;
 			base.DestroyNow();
 			if (owner != null && !(this is Transform)) {
 				owner.components.Remove(this);

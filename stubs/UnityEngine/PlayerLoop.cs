@@ -47,7 +47,9 @@ namespace UnityEngine {
 			if (awaken && mb.gameObject.activeInHierarchy) { mb.awoken = true; Call(mb, "Awake"); }
 		}
 		internal static void Unregister(MonoBehaviour mb) {
-			if (behaviours.Remove(mb) && mb.awoken) Call(mb, "OnDestroy");
+			if (!behaviours.Remove(mb) || !mb.awoken) return;
+			if (mb.enabled) Call(mb, "OnDisable");
+			Call(mb, "OnDestroy");
 		}
 
 		// Awake for behaviours whose object has just become active.
@@ -62,6 +64,7 @@ namespace UnityEngine {
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			Time.frameCount++;
+			Graphics.draws.Clear();
 			foreach (MonoBehaviour mb in Live())
 				if (!mb.started) { mb.started = true; Call(mb, "Start"); }
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "Update");
