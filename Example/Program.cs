@@ -45,7 +45,7 @@ public static class Program
     {
         switch (w[0])
         {
-            case "help": Console.WriteLine(Help); break;
+            case "help": Console.WriteLine(Help + "\n" + Forest.Help); break;
             case "step": Step(w.Length > 1 ? int.Parse(w[1]) : 1, w.Length > 2 ? F(w[2]) : 1f / 60f); break;
             case "press": Press(w); break;
             case "slider": Option(w).GetComponent<Slider>().value = F(w[2]); Console.WriteLine("slider " + w[1] + " = " + Option(w).GetComponent<Slider>().value); break;
@@ -64,7 +64,9 @@ public static class Program
                 bullets.Add(new KeyValuePair<int, AS_Bullet>(++shots, b));
                 Console.WriteLine("bullet " + shots + " fired from " + V(w, 1) + " towards " + V(w, 4) + ", damage " + b.Damage);
                 break;
-            default: throw new ArgumentException("unknown command '" + w[0] + "' (type help)");
+            default:
+                if (!Forest.Run(w)) throw new ArgumentException("unknown command '" + w[0] + "' (type help)");
+                break;
         }
     }
 
@@ -73,6 +75,7 @@ public static class Program
         for (int i = 0; i < frames; i++)
         {
             PlayerLoop.RunFrame(dt);
+            if (!Application.isPlaying && Forest.altTrees != null) Forest.manager.UpdateFunk();
             bool hit = soundsSeen < AudioSource.played.Count;
             for (; soundsSeen < AudioSource.played.Count; soundsSeen++)
                 Console.WriteLine("sound " + AudioSource.played[soundsSeen].Key.name + " played at " + AudioSource.played[soundsSeen].Value);
@@ -93,7 +96,7 @@ public static class Program
 
     static Type FindType(string name)
     {
-        Type t = typeof(Main).Assembly.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name);
+        Type t = typeof(Main).Assembly.GetTypes().Concat(typeof(Time).Assembly.GetTypes()).FirstOrDefault(x => x.Name == name || x.FullName == name);
         if (t == null) throw new ArgumentException("no type " + name);
         return t;
     }

@@ -27,6 +27,10 @@ public static class Fresh
         }
         foreach (var pair in stored) pair.Key.SetValue(null, pair.Value);
         SceneManager.requestedScenes.Clear();
+        Application.isPlaying = true;
+        SystemInfo.supportsInstancing = true;
+        SydaLin.AltTrees.AltTreesQuad.objsToInit.Clear();
+        Forest.altTrees = null;
         AudioSource.played.Clear();
     }
 

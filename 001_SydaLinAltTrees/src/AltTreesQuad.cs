@@ -220,29 +220,28 @@ namespace SydaLin.AltTrees
                 return;
             }
             foreach (AltTreesTrees att in trees)
-                updateTree(att, cover != null ? -1 : wantedLOD(att, cameras));
+                updateTree(att, cover != null, cameras);
             foreach (AltTreesTrees att in treesNoGroup)
-                updateTree(att, wantedLOD(att, cameras));
+                updateTree(att, false, cameras);
         }
 
-        int wantedLOD(AltTreesTrees att, Transform[] cameras)
+        void updateTree(AltTreesTrees att, bool isCovered, Transform[] cameras)
         {
-            AltTree tree = poolOf(att).tree;
+            AltTreesPool pool = poolOf(att);
+            AltTree tree = pool.tree;
             Vector3 p = att.getPosWorld();
             float d = float.MaxValue;
             foreach (Transform cam in cameras)
                 d = Mathf.Min(d, AltUtilities.fastDistanceSqrt(cam.position, p));
-            for (int i = 0; i < tree.distancesSquares.Length && i < tree.lods.Length - 1; i++)
-                if (d < tree.distancesSquares[i])
-                    return i;
-            return d < billboardDistanceSqr(tree) ? tree.lods.Length - 1 : tree.lods.Length;
-        }
-
-        void updateTree(AltTreesTrees att, int want)
-        {
+            int want = d < billboardDistanceSqr(tree) ? tree.lods.Length - 1 : tree.lods.Length;
+            for (int i = tree.distancesSquares.Length - 1; i >= 0; i--)
+                if (i < tree.lods.Length - 1 && d < tree.distancesSquares[i])
+                    want = i;
+            if (isCovered)
+                want = -1;
             if (att.currentCrossFadeId == -1 && want != att.currentLOD)
-                transition(att, att.currentLOD, want, poolOf(att));
-            updateCollider(att);
+                transition(att, att.currentLOD, want, pool);
+            updateCollider(att, tree, d);
         }
 
         void transition(AltTreesTrees att, int cur, int want, AltTreesPool pool)
@@ -346,16 +345,16 @@ namespace SydaLin.AltTrees
         }
 
         /// <summary>
-        /// While colliders are enabled, a tree drawn as a mesh holds a collider from its pool and a
-        /// billboard a billboard collider; any other tree gives its collider back.
+        /// While colliders are enabled, a tree drawn as a mesh holds a collider from its pool, and
+        /// a billboard nearer than twice the billboard distance a billboard collider; any other
+        /// tree gives its collider back.
         /// </summary>
-        void updateCollider(AltTreesTrees att)
+        void updateCollider(AltTreesTrees att, AltTree tree, float distanceSqr)
         {
-            AltTree tree = poolOf(att).tree;
             int n = tree.lods.Length;
             bool on = Application.isPlaying && manager.altTreesMain.altTreesManagerData.enableColliders;
             bool wantMesh = on && att.currentLOD >= 0 && att.currentLOD < n && tree.isColliders;
-            bool wantBillboard = on && att.currentLOD == n && tree.isBillboardColliders;
+            bool wantBillboard = on && att.currentLOD == n && tree.isBillboardColliders && distanceSqr < 4f * billboardDistanceSqr(tree);
             if (att.collider != null && (!(wantMesh || wantBillboard) || att.isBillboardCollider != wantBillboard))
                 releaseCollider(att);
             if ((wantMesh || wantBillboard) && att.collider == null)
@@ -394,13 +393,13 @@ namespace SydaLin.AltTrees
         }
 
         /// <summary>
-        /// Takes the tree out of the quads and ends its forms; with isDestroyObject its editor
-        /// object is removed too.
+        /// Takes the tree out of the quads and ends its forms. Its editor object stays: the caller
+        /// still reads it. isObject names the tree's list; both lists are searched.
         /// </summary>
-        public void removeTree(AltTreesTrees att, bool isDestroyObject)
+        public void removeTree(AltTreesTrees att, bool isObject)
         {
             if (forget(att))
-                release(att, isDestroyObject);
+                release(att, false);
         }
 
         /// <summary>
@@ -441,12 +440,14 @@ namespace SydaLin.AltTrees
             foreach (AltTreesTrees t in group)
             {
                 removedTrees.Add(t.idTree);
-                removeTree(t, true);
+                forget(t);
+                release(t, true);
             }
             foreach (AltTreesTrees t in noGroup)
             {
                 removedTreesNoGroup.Add(t.idTree);
-                removeTree(t, true);
+                forget(t);
+                release(t, true);
             }
             return group.Count + noGroup.Count > 0;
         }
@@ -508,9 +509,9 @@ namespace SydaLin.AltTrees
             if (LOD == 0)
             {
                 foreach (AltTreesTrees t in trees)
-                    release(t, true);
+                    release(t, false);
                 foreach (AltTreesTrees t in treesNoGroup)
-                    release(t, true);
+                    release(t, false);
             }
             if (quads != null)
                 foreach (AltTreesQuad q in quads)
