@@ -197,8 +197,8 @@ namespace SydaLin.AltTrees
 
 										altLast=ai.manager.patches[ai.patchID].treesNoGroup[ai.idTree].altTreesPatch;
 										ai.manager.patches[ai.patchID].treesNoGroup[ai.idTree].altTreesPatch=altNew;
-										ai.manager.patches[ai.patchID].checkTreePrototype(
-											altNew.treesNoGroup[ai.idTree].idPrototype,
+										altNew.checkTreePrototype(
+											ai.manager.patches[ai.patchID].treesNoGroup[ai.idTree].idPrototype,
 											ai.manager.patches[ai.patchID].getAltTreePrototype(
 												ai.manager.patches[ai.patchID].treesNoGroup[ai.idTree].idPrototype));
 										addTrees(new AddTreesPositionsStruct[]{

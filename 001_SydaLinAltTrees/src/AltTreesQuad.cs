@@ -219,6 +219,9 @@ namespace SydaLin.AltTrees
                     q.checkObjs(cover, patch, cameras);
                 return;
             }
+            // A locked leaf keeps its trees as they are while one of them is edited.
+            if (isLocked)
+                return;
             foreach (AltTreesTrees att in trees)
                 updateTree(att, cover != null, cameras);
             foreach (AltTreesTrees att in treesNoGroup)
@@ -465,7 +468,8 @@ namespace SydaLin.AltTrees
         }
 
         /// <summary>
-        /// Keeps the quads around pos from drawing as group billboards while a tree there is edited.
+        /// Keeps the quads around pos as they are while a tree there is edited: no group billboard,
+        /// and no tree of the leaf changes its form.
         /// </summary>
         public void lockQuads(Vector3 p)
         {
