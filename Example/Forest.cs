@@ -17,7 +17,7 @@ public static class Forest
 {
     public const string Help = "forest: forest <folder> [grid] [spacing] | camera <x> <y> <z> [yaw] | draws [all] | tree <patch>:<id> | setting <name> <value>\n" +
         "  wind <speed> [yaw] | origin <distance> | edit on|off | select <p:id>... | unselect | move <p:id> <x> <y> <z> | turn <p:id> <deg>\n" +
-        "  scale <p:id> <width> <height> | hue <p:id> <r> <g> <b> <a> | delete <p:id> | duplicate <p:id> | save | add <x> <z> <proto> [rot height width]\n" +
+        "  scale <p:id> <width> <height> | hue <p:id> <r> <g> <b> <a> | delete <p:id> | duplicate <p:id> (then copy:<n> as an id) | save | add <x> <z> <proto> [rot height width]\n" +
         "  addrandom <x> <z> <proto> <height> <range> | removecircle <x> <z> <r> | removerect <x> <z> <sx> <sz> | export <x> <z> <sx> <sz> | removepatch <i> | shutdown";
 
     public static AltTrees altTrees;
@@ -150,8 +150,11 @@ public static class Forest
 
     static AltTreesTrees Tree(string id) { return Tree(id, out AltTreesPatch _); }
 
+    static readonly List<GameObject> copies = new List<GameObject>();
+
     static Transform Object(string id)
     {
+        if (id.StartsWith("copy:")) return copies[int.Parse(id.Substring(5))].transform;
         AltTreesTrees t = Tree(id);
         if (t == null || t.goMesh == null) throw new ArgumentException("tree " + id + " has no object (edit mode, near the camera)");
         return t.goMesh.transform;
@@ -225,9 +228,8 @@ public static class Forest
                 return true;
             case "delete": UnityEngine.Object.DestroyImmediate(Object(w[1]).gameObject); Console.WriteLine(w[1] + " object deleted"); return true;
             case "duplicate":
-                GameObject copy = UnityEngine.Object.Instantiate(Object(w[1]).gameObject);
-                Console.WriteLine(w[1] + " object duplicated as " + copy.name + " (select it with the original's id after moving: move/select act on the copy)");
-                Tree(w[1]).goMesh = copy;
+                copies.Add(UnityEngine.Object.Instantiate(Object(w[1]).gameObject));
+                Console.WriteLine(w[1] + " object duplicated as copy:" + (copies.Count - 1) + "; selecting it makes it a new tree");
                 return true;
             case "save":
                 AltTreesPatch[] changed = manager.saveTrees();

@@ -55,7 +55,9 @@ namespace SydaLin.AltTrees
             altTreesManager.Init(this);
             if (Directory.Exists(dataFolder))
             {
-                foreach (string file in Directory.GetFiles(dataFolder, "patch_*.txt"))
+                string[] files = Directory.GetFiles(dataFolder, "patch_*.txt");
+                System.Array.Sort(files, System.StringComparer.Ordinal);
+                foreach (string file in files)
                 {
                     string[] steps = Path.GetFileNameWithoutExtension(file).Split('_');
                     int x = int.Parse(steps[1]), y = int.Parse(steps[2]);

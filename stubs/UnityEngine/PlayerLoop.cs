@@ -9,7 +9,6 @@ namespace UnityEngine {
 	public static class Time {
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Debug {
@@ -63,7 +62,6 @@ namespace UnityEngine {
 		public static void RunFrame(float deltaTime = 1f / 60f) {
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
-			Time.frameCount++;
 			Graphics.draws.Clear();
 			foreach (MonoBehaviour mb in Live())
 				if (!mb.started) { mb.started = true; Call(mb, "Start"); }
@@ -83,7 +81,6 @@ namespace UnityEngine {
 			behaviours.Clear();
 			pendingDestroy.Clear();
 			Time.time = 0f;
-			Time.frameCount = 0;
 		}
 
 		static void DestroyNowIfAlive(Object o) { if (o) o.DestroyNow(); }

@@ -47,7 +47,6 @@ namespace UnityEngine {
 				}
 			}
 		}
-		public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; } }
 		public Vector3 GetPosition() { return new Vector3(m03, m13, m23); }
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
@@ -79,10 +78,6 @@ namespace UnityEngine {
 					r[i, j] = sum;
 				}
 			return r;
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 p) {
-			return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
 		}
 	}
 
@@ -174,8 +169,6 @@ namespace UnityEngine {
 		public void SetFloatArray(int id, float[] v) { values[id] = (float[])v.Clone(); }
 		public void SetVectorArray(int id, Vector4[] v) { values[id] = (Vector4[])v.Clone(); }
 		public float GetFloat(int id) { return values.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-		public Color GetColor(int id) { return values.TryGetValue(id, out object v) && v is Color c ? c : new Color(0, 0, 0, 0); }
-		public float[] GetFloatArray(int id) { return values.TryGetValue(id, out object v) ? v as float[] : null; }
 		internal MaterialPropertyBlock Copy() {
 			MaterialPropertyBlock b = new MaterialPropertyBlock();
 			foreach (var pair in values) b.values[pair.Key] = pair.Value;
@@ -198,7 +191,6 @@ namespace UnityEngine {
 				foreach (Vector3 v in value) bounds.Encapsulate(v);
 			}
 		}
-		public int vertexCount { get { return verts.Length; } }
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = indices; }
 
 		internal static Mesh Cube() {
@@ -220,7 +212,6 @@ namespace UnityEngine {
 		}
 		public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties.Copy(); }
 		public float GetBlockFloat(int id) { return block.GetFloat(id); }
-		public Color GetBlockColor(int id) { return block.GetColor(id); }
 		internal override Component CloneFor(GameObject go) {
 			Renderer r = (Renderer)base.CloneFor(go);
 			r.sharedMaterials = (Material[])sharedMaterials.Clone();
