@@ -207,7 +207,7 @@ public class ForestTests
         Mesh[] groupMeshes = m.quadsToRender.SelectMany(q => q.meshes).Select(x => x.mesh).ToArray();
         m.removeAltTrees(first);
         Assert.Null(m.patches[0]);
-        Assert.Empty(m.quadsToRender.Where(q => q.patchID == 0));
+        Assert.DoesNotContain(m.quadsToRender, q => q.patchID == 0);
         Assert.All(firstTrees, t => Assert.False(t.isMesh || t.isBillboard || t.collider != null));
 
         AltTreesPool pool = m.treesPoolArray[0];
