@@ -131,7 +131,7 @@ public static class Forest
                     foreach (AltTree t in prototypes) patch.checkTreePrototype(t.id, t);
                 }
                 AltTree proto = n % 5 == 4 ? prototypes[2] : prototypes[n % 2];
-                AltTreesTrees tree = new AltTreesTrees(patch, 0, proto.id, patch.getTreePosLocal(p, Vector3.zero, data.sizePatch), 0, 1, 1, new Color(1, 1, 1, 0), new Color(1, 1, 1, 0));
+                AltTreesTrees tree = new AltTreesTrees(patch, 0, proto.id, p - patch.step * data.sizePatch, 0, 1, 1, new Color(1, 1, 1, 0), new Color(1, 1, 1, 0));
                 patch.EditDataFile(proto.isObject, new[] { tree }, 1, null, -1);
             }
         Console.WriteLine("planted " + n + " trees and objects in " + patches.Count + " patch files");
@@ -152,7 +152,7 @@ public static class Forest
 
     static readonly List<GameObject> copies = new List<GameObject>();
 
-    static Transform Object(string id)
+    public static Transform Object(string id)
     {
         if (id.StartsWith("copy:")) return copies[int.Parse(id.Substring(5))].transform;
         AltTreesTrees t = Tree(id);
@@ -218,7 +218,12 @@ public static class Forest
                 manager.setSelectionTrees(w.Skip(1).Select(Object).ToArray());
                 Console.WriteLine("selected " + (w.Length - 1) + " object(s); viewpoints " + manager.cameras.Length);
                 return true;
-            case "unselect": manager.offSelectionTrees(); Console.WriteLine("selection off"); return true;
+            case "unselect":
+                // The editor ends a selection by saving what was edited; the viewpoints go with it.
+                AltTreesPatch[] saved = manager.saveTrees();
+                manager.offSelectionTrees();
+                Console.WriteLine("selection off; changed patches: " + string.Join(", ", saved.Select(p => p.stepX + "," + p.stepY)));
+                return true;
             case "move": Object(w[1]).position = new Vector3(F(w[2]), F(w[3]), F(w[4])); Console.WriteLine(w[1] + " object moved to " + Object(w[1]).position); return true;
             case "turn": Object(w[1]).localRotation = Quaternion.Euler(0, F(w[2]), 0); Console.WriteLine(w[1] + " object turned to " + w[2]); return true;
             case "scale": Object(w[1]).localScale = new Vector3(F(w[2]), F(w[3]), F(w[2])); Console.WriteLine(w[1] + " object scaled"); return true;
@@ -238,7 +243,7 @@ public static class Forest
             case "add":
             case "addrandom":
                 Vector3 at = new Vector3(F(w[1]), 0, F(w[2]));
-                AltTreesPatch patch = altTrees.getPatch(at + manager.jump * altTrees.altTreesManagerData.sizePatch, altTrees.altTreesManagerData.sizePatch);
+                AltTreesPatch patch = altTrees.getPatch(at + manager.jump * altTrees.altTreesManagerData.sizePatch - manager.jumpPos, altTrees.altTreesManagerData.sizePatch);
                 if (patch == null || patch.altTreesId == -1) throw new ArgumentException("no patch there");
                 AddTreesPositionsStruct[] pos = { new AddTreesPositionsStruct(at, prototypes.First(p => p.id == int.Parse(w[3]))) };
                 if (w[0] == "add")

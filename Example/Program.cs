@@ -129,6 +129,7 @@ public static class Program
             if (p[0] == "option") return Scene.balistic.optionBalistic[int.Parse(p[1])];
             throw new ArgumentException("a GameObject argument is panel:<i> or option:<i>");
         }
+        if (type == typeof(Transform)) return s == "camera" ? Forest.camera.transform : Forest.Object(s);
         if (type == typeof(Vector3))
         {
             string[] p = s.Split(',');

@@ -108,9 +108,13 @@ public class ForestEditTests
         Frames(1);
         Assert.True(new Vector3(0, 45, 0) == t.localEulerAngles);
         Assert.True(new Vector3(2, 3, 2) == t.localScale);
-        m.offSelectionTrees();
+        // Ending the selection saves the edit; the tree's object then changes LOD, and the tree stays.
+        Forest.Run(new[] { "unselect" });
         Assert.False(((AltTreesQuad)quads[oak.altTreesId]).isLocked);
-        m.clearCameras();
+        Frames(4);
+        Assert.Empty(m.saveTrees());
+        Assert.Same(oak, oak.altTreesPatch.trees[oak.idTree]);
+        Assert.Contains("tree 1 10 0 50 " + oak.rotation.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + " 3 2 ", File(oak));
 
         GameObject copy = Object.Instantiate(oak.goMesh);
         copy.transform.position = new Vector3(215, 0, 55);
@@ -128,15 +132,16 @@ public class ForestEditTests
     public void SaveWritesMovesTurnsScalesHuesAndDeletionsToThePatches()
     {
         AltTreesManager m = OpenEdit(new Vector3(210, 2, 80));
-        AltTreesTrees a = ForestTests.At(210, 50), b = ForestTests.At(210, 70), c = ForestTests.At(230, 70), d = ForestTests.At(190, 90), e = ForestTests.At(230, 90);
+        AltTreesTrees a = ForestTests.At(210, 50), b = ForestTests.At(210, 70), c = ForestTests.At(230, 70), d = ForestTests.At(190, 90), e = ForestTests.At(230, 90), f = ForestTests.At(190, 70);
         AltTreesPatch home = a.altTreesPatch;
-        m.setSelectionTrees(new[] { a.goMesh.transform, b.goMesh.transform, c.goMesh.transform, e.goMesh.transform });
+        m.setSelectionTrees(new[] { a.goMesh.transform, b.goMesh.transform, c.goMesh.transform, f.goMesh.transform, e.goMesh.transform });
         a.goMesh.transform.position = new Vector3(212, 0, 52);
         a.goMesh.transform.localRotation = Quaternion.Euler(0, 90, 0);
         a.goMesh.transform.localScale = new Vector3(2, 3, 2);
         a.goMesh.GetComponent<AltTreeInstance>().hueLeave = new Color(1, 0, 0, 1);
         b.goMesh.transform.position = new Vector3(150, 0, 70);
         c.goMesh.transform.position = new Vector3(430, 0, 70);
+        f.goMesh.transform.position = new Vector3(440, 0, 80);
         e.goMesh.transform.position = new Vector3(230.005f, 0, 90);
         AltTreesPatch[] changed = m.saveTrees();
         Assert.Equal(new Vector3(212, 0, 52), a.getPosWorld());
@@ -149,10 +154,11 @@ public class ForestEditTests
         Assert.Equal(new[] { west, home }, changed.OrderBy(p => p.stepX));
         Assert.Equal(new Vector3(230, 0, 90), e.getPosWorld());
 
-        // The tree moved where no patch was: a new patch holds it, writes it and draws it.
+        // The trees moved where no patch was: a new patch holds them, writes them and draws them.
         Frames(30);
         AltTreesPatch east = m.patches.First(p => p != null && p.stepX == 2);
-        Assert.Equal(new Vector3(430, 0, 70), east.trees.Single().getPosWorld());
+        Assert.Equal(new[] { new Vector3(430, 0, 70), new Vector3(440, 0, 80) }, east.trees.Select(t => t.getPosWorld()));
+        Assert.Contains("tree 2 40 0 80 ", System.IO.File.ReadAllText(east.dataFile));
         Assert.True(System.IO.File.Exists(east.dataFile));
         // 200 m away it is drawn in its quad's group billboard.
         Assert.Contains(m.quadsToRender, q => q.patchID == east.altTreesId && q.meshes.Count > 0);

@@ -61,5 +61,10 @@ public class ForestWindOriginTests
         Assert.Equal(new Vector3(-60, 0, -40), m.jumpPos);
         Assert.Equal(new Vector3(-50, 0, -30), ForestTests.At(-50, -30).getPosWorld());
         Assert.Equal(before, Relative(m));
+
+        // A tree added after the shift stands where it was asked for, kept inside its patch.
+        Forest.Run(new[] { "add", "-100", "30", "1" });
+        AltTreesTrees added = ForestTests.At(-100, 30);
+        Assert.Contains("tree 1 160 0 70 ", System.IO.File.ReadAllText(added.altTreesPatch.dataFile));
     }
 }

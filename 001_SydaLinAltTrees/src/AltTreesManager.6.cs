@@ -47,12 +47,12 @@ namespace SydaLin.AltTrees
 									AltTreesPatch altNew =getPatch(cameras[a].position+jump*altTreesMain.altTreesManagerData.sizePatch
 										+ jumpPos);
 									AltTreesPatch altLast;
-									if(altNew==null){
+									if(altNew==null || altNew.altTreesId==-1){
 										// Grid index is floor(shifted / sizePatch). For example,
 										// 2350/1000 gives 2, and -150/1000 gives -1 because
 										// FloorToInt rounds toward negative infinity, not toward
 										// zero.
-										altNew=addPatch(Mathf.FloorToInt((cameras[a].position.x+jump.x*altTreesMain.altTreesManagerData.sizePatch + jumpPos.x)/altTreesMain.altTreesManagerData.sizePatch),
+										if(altNew==null) altNew=addPatch(Mathf.FloorToInt((cameras[a].position.x+jump.x*altTreesMain.altTreesManagerData.sizePatch + jumpPos.x)/altTreesMain.altTreesManagerData.sizePatch),
 											Mathf.FloorToInt((cameras[a].position.z+jump.z*altTreesMain.altTreesManagerData.sizePatch + jumpPos.z)/altTreesMain.altTreesManagerData.sizePatch));
 
 										// The position is stored local to the destination patch,
@@ -170,8 +170,8 @@ namespace SydaLin.AltTrees
 									AltTreesPatch altNew =getPatch(cameras[a].position+jump*altTreesMain.altTreesManagerData.sizePatch
 										+ jumpPos);
 									AltTreesPatch altLast;
-									if(altNew==null){
-										altNew=addPatch(Mathf.FloorToInt((cameras[a].position.x+jump.x*altTreesMain.altTreesManagerData.sizePatch + jumpPos.x)/altTreesMain.altTreesManagerData.sizePatch),
+									if(altNew==null || altNew.altTreesId==-1){
+										if(altNew==null) altNew=addPatch(Mathf.FloorToInt((cameras[a].position.x+jump.x*altTreesMain.altTreesManagerData.sizePatch + jumpPos.x)/altTreesMain.altTreesManagerData.sizePatch),
 											Mathf.FloorToInt((cameras[a].position.z+jump.z*altTreesMain.altTreesManagerData.sizePatch + jumpPos.z)/altTreesMain.altTreesManagerData.sizePatch));
 
 										ai.manager.patches[ai.patchID].treesNoGroup[ai.idTree].pos=altNew.getTreePosLocal(cameras[a].position,jump,altTreesMain.altTreesManagerData.sizePatch);	
@@ -413,6 +413,7 @@ namespace SydaLin.AltTrees
 		/// </summary>
 		AltTreesPatch addPatch(int _stepX,int _stepY){
 			AltTreesPatch alt=new AltTreesPatch(_stepX,_stepY);
+			alt.altTrees=altTreesMain;
 
 			AltTreesPatch[] patchTemps=altTreesMain.altTreesManagerData.patches;
 			altTreesMain.altTreesManagerData.patches=new AltTreesPatch[patchTemps.Length+1];

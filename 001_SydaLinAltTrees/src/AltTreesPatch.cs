@@ -58,9 +58,12 @@ namespace SydaLin.AltTrees
             get { return Path.Combine(altTrees.dataFolder, "patch_" + stepX + "_" + stepY + ".txt"); }
         }
 
+        /// <summary>
+        /// The inverse of AltTreesTrees.getPosWorld: a world position as a position inside this patch.
+        /// </summary>
         public Vector3 getTreePosLocal(Vector3 pos, Vector3 jump, float sizePatch)
         {
-            return pos + jump * sizePatch - step * sizePatch;
+            return pos + jump * sizePatch - step * sizePatch - altTrees.altTreesManager.jumpPos;
         }
 
         public AltTree getAltTreePrototype(int idPrototype)
