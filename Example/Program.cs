@@ -178,6 +178,7 @@ public static class Program
             if (t != null && t.text != "") Console.WriteLine("[" + i + "] " + t.text);
         }
         Console.WriteLine("dial 36 z " + o[36].transform.localEulerAngles.z.ToString("F1") + ", wind dial 37 z " + o[37].transform.localEulerAngles.z.ToString("F1"));
+        Console.WriteLine("spinning object z " + ((AS_rotation)UnityEngine.Object.FindObjectOfType(typeof(AS_rotation))).transform.localEulerAngles.z.ToString("F1"));
         Console.WriteLine("panels 135/136: " + On(o[135]) + "/" + On(o[136]) + "; settings panels: " +
             string.Join(" ", Scene.settings.optionPanels.Select((p, i) => i + "=" + On(p))));
         Console.WriteLine("scenes asked for: " + (SceneManager.requestedScenes.Count == 0 ? "none" : string.Join(", ", SceneManager.requestedScenes)));

@@ -191,7 +191,6 @@ public class ForestEditTests
         Fresh.Frames(8);
         Assert.True(added.isMesh);
 
-        Random.InitState(3);
         m.addTrees(new[] { new AddTreesPositionsStruct(new Vector3(250, 0, 60), oak), new AddTreesPositionsStruct(new Vector3(252, 0, 60), oak) }, home.altTreesId,
             true, true, 2, 0, false, true, 1, 0.5f, new Color(1, 0, 0, 0.8f), new Color(0, 1, 0, 1), true, false, true);
         AltTreesTrees[] random = home.trees.Skip(home.trees.Length - 2).ToArray();

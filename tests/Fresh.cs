@@ -17,7 +17,8 @@ public static class Fresh
     public static void Start()
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        PlayerLoop.Clear();
+        foreach (Transform t in Object.FindObjectsOfType<Transform>())
+            if (t.parent == null) Object.DestroyImmediate(t.gameObject);
         if (stored == null)
         {
             stored = new Dictionary<FieldInfo, object>();

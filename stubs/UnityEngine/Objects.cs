@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine {
 	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { DontSave = 52, HideAndDontSave = 61 }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute {
@@ -39,11 +39,10 @@ namespace UnityEngine {
 		public static void DestroyImmediate(Object obj) { if (IsAlive(obj)) obj.DestroyNow(); }
 		internal virtual void DestroyNow() { destroyed = true; }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)InstantiateObject(original); }
-		public static Object Instantiate(Object original) { return InstantiateObject(original); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)(Object)(original as GameObject).Clone(); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
 			T copy = Instantiate(original);
-			Transform t = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
+			Transform t = (copy as GameObject).transform;
 			t.position = position;
 			t.rotation = rotation;
 			return copy;
@@ -61,17 +60,6 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		static Object InstantiateObject(Object original) {
-			if (original is GameObject go) return go.Clone();
-			if (original is Component c) {
-				GameObject clone = c.gameObject.Clone();
-				return clone.GetComponent(c.GetType());
-			}
-			Object copy = (Object)original.MemberwiseClone();
-			copy.name = original.name + "(Clone)";
-			return copy;
-		}
-
 	}
 
 	public class GameObject : Object {
@@ -80,18 +68,14 @@ namespace UnityEngine {
 		internal readonly List<Component> components = new List<Component>();
 		bool activeSelfValue = true;
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components) {
+		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform();
 			transform.Attach(this);
 			this.components.Add(transform);
 			all.Add(this);
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public bool activeSelf { get { return activeSelfValue; } }
@@ -156,7 +140,6 @@ namespace UnityEngine {
 			GameObject copy = new GameObject(name);
 			copy.activeSelfValue = activeSelfValue;
 			copy.tag = tag;
-			copy.layer = layer;
 			copy.hideFlags = hideFlags;
 			map[this] = copy;
 			map[transform] = copy.transform;
@@ -193,7 +176,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner == null ? null : owner.transform; } }
 		public override string name { get { return owner == null ? base.name : owner.name; } set { if (owner == null) base.name = value; else owner.name = value; } }
-		public string tag { get { return owner.tag; } }
 		internal void Attach(GameObject go) { owner = go; }
 		internal virtual Component CloneFor(GameObject go) {
 			Component c = (Component)MemberwiseClone();
@@ -201,10 +183,7 @@ namespace UnityEngine {
 			return c;
 		}
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return transform.FindInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.FindAllInChildren<T>(includeInactive); }
 		internal override void DestroyNow() {
 			if (destroyed) return;
 			base.DestroyNow();
@@ -215,7 +194,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition = Vector3.zero;
@@ -231,9 +210,6 @@ namespace UnityEngine {
 
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
 		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform newParent, bool worldPositionStays = true) {
 			Vector3 p = position; Quaternion r = rotation; Vector3 s = lossyScale;
@@ -256,7 +232,7 @@ namespace UnityEngine {
 			set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
@@ -265,15 +241,12 @@ namespace UnityEngine {
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		internal Vector3 InverseTransformVector(Vector3 d) {
 			Vector3 v = Quaternion.Inverse(rotation) * d, s = lossyScale;
 			return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
 		}
 
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		internal T FindInChildren<T>() {
 			T self = gameObject.GetComponent<T>();
@@ -308,9 +281,7 @@ namespace UnityEngine {
 		internal bool done;
 	}
 
-	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction {
+	public class WaitForSeconds {
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}

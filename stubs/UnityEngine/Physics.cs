@@ -5,16 +5,13 @@ using System.Collections.Generic;
 namespace UnityEngine {
 	public struct RaycastHit {
 		public Vector3 point;
-		public Vector3 normal;
-		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public abstract class Collider : Component {
 		public bool enabled = true;
 		// The ray in local space; returns the ray parameter of the first crossing, or -1.
-		internal abstract float Intersect(Vector3 origin, Vector3 dir, out Vector3 localNormal);
+		internal abstract float Intersect(Vector3 origin, Vector3 dir);
 	}
 
 	public class CapsuleCollider : Collider {
@@ -23,13 +20,12 @@ namespace UnityEngine {
 		public float height = 2f;
 		public int direction = 1;
 
-		internal override float Intersect(Vector3 o, Vector3 d, out Vector3 n) {
+		internal override float Intersect(Vector3 o, Vector3 d) {
 			Vector3 axis = Vector3.zero;
 			axis[direction] = 1f;
 			float half = Mathf.Max(0f, height / 2f - radius);
 			Vector3 a = center - axis * half, b = center + axis * half;
 			float best = -1f;
-			n = Vector3.zero;
 			// The side of the cylinder between the two caps.
 			Vector3 od = o - a, dp = d - axis * Vector3.Dot(d, axis), op = od - axis * Vector3.Dot(od, axis);
 			float qa = Vector3.Dot(dp, dp), qb = 2f * Vector3.Dot(dp, op), qc = Vector3.Dot(op, op) - radius * radius;
@@ -37,7 +33,7 @@ namespace UnityEngine {
 			if (qa > 1e-9f && disc >= 0f) {
 				float t = (-qb - Mathf.Sqrt(disc)) / (2f * qa);
 				float along = Vector3.Dot(o + d * t - a, axis);
-				if (t >= 0f && along >= 0f && along <= 2f * half) { best = t; n = (o + d * t - (a + axis * along)).normalized; }
+				if (t >= 0f && along >= 0f && along <= 2f * half) best = t;
 			}
 			foreach (Vector3 c in new[] { a, b }) {
 				Vector3 oc = o - c;
@@ -45,7 +41,7 @@ namespace UnityEngine {
 				float sd = sb * sb - 4f * sa * sc;
 				if (sd < 0f) continue;
 				float t = (-sb - Mathf.Sqrt(sd)) / (2f * sa);
-				if (t >= 0f && (best < 0f || t < best)) { best = t; n = (o + d * t - c).normalized; }
+				if (t >= 0f && (best < 0f || t < best)) best = t;
 			}
 			return best;
 		}
@@ -55,20 +51,17 @@ namespace UnityEngine {
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
-		internal override float Intersect(Vector3 o, Vector3 d, out Vector3 n) {
+		internal override float Intersect(Vector3 o, Vector3 d) {
 			float tMin = 0f, tMax = float.MaxValue;
-			int axisHit = -1;
-			n = Vector3.zero;
 			for (int i = 0; i < 3; i++) {
 				float lo = center[i] - size[i] / 2f, hi = center[i] + size[i] / 2f;
 				if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < lo || o[i] > hi) return -1f; continue; }
 				float t1 = (lo - o[i]) / d[i], t2 = (hi - o[i]) / d[i];
 				if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
-				if (t1 > tMin) { tMin = t1; axisHit = i; }
+				tMin = Math.Max(tMin, t1);
 				tMax = Math.Min(tMax, t2);
 				if (tMin > tMax) return -1f;
 			}
-			if (axisHit >= 0) n[axisHit] = d[axisHit] > 0 ? -1f : 1f;
 			return tMin;
 		}
 	}
@@ -84,10 +77,10 @@ namespace UnityEngine {
 				foreach (Collider c in go.GetComponents<Collider>()) {
 					if (!c.enabled) continue;
 					Transform t = c.transform;
-					float hit = c.Intersect(t.InverseTransformPoint(origin), t.InverseTransformVector(direction), out Vector3 n);
+					float hit = c.Intersect(t.InverseTransformPoint(origin), t.InverseTransformVector(direction));
 					if (hit < 0f || hit > best) continue;
 					best = hit;
-					hitInfo = new RaycastHit { point = origin + direction * hit, normal = t.TransformDirection(n), distance = hit, collider = c };
+					hitInfo = new RaycastHit { point = origin + direction * hit, collider = c };
 				}
 			}
 			return hitInfo.collider != null;

@@ -75,14 +75,6 @@ namespace UnityEngine {
 			pendingDestroy.Clear();
 		}
 
-		// Unloads the scene: every object is destroyed and the clock starts again.
-		public static void Clear() {
-			foreach (GameObject go in GameObject.all.ToArray()) DestroyNowIfAlive(go);
-			behaviours.Clear();
-			pendingDestroy.Clear();
-			Time.time = 0f;
-		}
-
 		static void DestroyNowIfAlive(Object o) { if (o) o.DestroyNow(); }
 
 		static List<MonoBehaviour> Live() {

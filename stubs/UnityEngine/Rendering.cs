@@ -5,16 +5,16 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Rendering {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-	public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-	public enum GraphicsDeviceType { Direct3D11 = 2, Null = 4, OpenGLES3 = 11, Metal = 16, OpenGLCore = 17, Vulkan = 21 }
+	public enum ShadowCastingMode { Off, On }
+	public enum BlendMode { SrcAlpha = 5, OneMinusSrcAlpha = 10 }
+	public enum GraphicsDeviceType { Direct3D11 = 2, OpenGLES3 = 11, Metal = 16, OpenGLCore = 17 }
 }
 
 namespace UnityEngine {
 	using UnityEngine.Rendering;
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+	public enum PrimitiveType { Cube }
+	public enum MeshTopology { Triangles = 0 }
 
 	public static class Application {
 		public static bool isPlaying = true;
@@ -90,7 +90,6 @@ namespace UnityEngine {
 		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
 		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) / 2f; center = min + extents; }
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
 	}
 
 	public struct Plane {
@@ -132,8 +131,7 @@ namespace UnityEngine {
 	}
 
 	public class Texture2D : Object {
-		public readonly int width, height;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Material : Object {
@@ -177,21 +175,18 @@ namespace UnityEngine {
 	}
 
 	public class Mesh : Object {
-		Vector3[] verts = new Vector3[0];
 		public Vector2[] uv, uv2, uv3;
 		public Color[] colors;
-		public int[] triangles = new int[0];
 		public Bounds bounds;
 		public Vector3[] vertices {
-			get { return verts; }
 			set {
-				verts = value;
 				// Assigning vertices recalculates the bounds, as in Unity.
 				bounds = value.Length == 0 ? new Bounds() : new Bounds(value[0], Vector3.zero);
 				foreach (Vector3 v in value) bounds.Encapsulate(v);
 			}
 		}
-		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = indices; }
+		// Nothing is drawn here, so the indices are not kept.
+		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { }
 
 		internal static Mesh Cube() {
 			Mesh m = new Mesh { name = "Cube" };
@@ -203,7 +198,6 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		public bool enabled = true;
 		public Material[] sharedMaterials = new Material[0];
 		MaterialPropertyBlock block = new MaterialPropertyBlock();
 		public Material sharedMaterial {
@@ -224,7 +218,6 @@ namespace UnityEngine {
 
 	public class MeshFilter : Component {
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Camera : Behaviour {
@@ -261,8 +254,6 @@ namespace UnityEngine {
 		public Material material;
 		public int submesh;
 		public Matrix4x4[] matrices;
-		public MaterialPropertyBlock properties;
-		public bool castShadows;
 	}
 
 	public static class Graphics {
@@ -272,10 +263,10 @@ namespace UnityEngine {
 			DrawMesh(mesh, Matrix4x4.TRS(position, rotation, Vector3.one), material, layer, camera, submeshIndex, properties, castShadows);
 		}
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties, bool castShadows) {
-			draws.Add(new DrawCall { mesh = mesh, material = material, submesh = submeshIndex, matrices = new[] { matrix }, properties = properties == null ? null : properties.Copy(), castShadows = castShadows });
+			draws.Add(new DrawCall { mesh = mesh, material = material, submesh = submeshIndex, matrices = new[] { matrix } });
 		}
 		public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count, MaterialPropertyBlock properties, ShadowCastingMode castShadows) {
-			draws.Add(new DrawCall { mesh = mesh, material = material, submesh = submeshIndex, matrices = matrices.Take(count).ToArray(), properties = properties == null ? null : properties.Copy(), castShadows = castShadows != ShadowCastingMode.Off });
+			draws.Add(new DrawCall { mesh = mesh, material = material, submesh = submeshIndex, matrices = matrices.Take(count).ToArray() });
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.UI {
 		float current;
 		public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
 		public float normalizedValue {
-			get { return maxValue == minValue ? 0f : (current - minValue) / (maxValue - minValue); }
 			set { this.value = minValue + Mathf.Clamp01(value) * (maxValue - minValue); }
 		}
 	}
