@@ -131,6 +131,7 @@ namespace UnityEngine {
 	}
 
 	public class Texture2D : Object {
+		// A blank placeholder: nothing reads its pixels or size.
 		public Texture2D(int width, int height) { }
 	}
 
