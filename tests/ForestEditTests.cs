@@ -11,11 +11,11 @@ using Xunit;
 /// </summary>
 public class ForestEditTests
 {
-    static AltTreesManager OpenEdit(Vector3 camera)
+    static AltTreesManager OpenEdit(Vector3 camera, string folder = null)
     {
         Fresh.Start();
         Application.isPlaying = false;
-        Forest.Build(ForestTests.NewFolder(), 20, 20);
+        Forest.Build(folder ?? ForestTests.NewFolder(), 20, 20);
         Forest.camera.transform.position = camera;
         Frames(40);
         return Forest.manager;
@@ -71,8 +71,8 @@ public class ForestEditTests
         AltTreesPool pool = m.treesPoolArray.First(p => p.tree.id == 3);
         Assert.Equal(pool.objsArray[0].materialsMesh, rock.goMesh.GetComponent<MeshRenderer>().sharedMaterials);
 
-        // A tree coming into range fades in: its object has the cross-fade materials until the
-        // next update ends the fade.
+        // A tree coming into range fades in: its object has the cross-fade materials until its
+        // fade time (0.5 s) has passed, while the other fades of the list run on their own times.
         AltTreesTrees far = ForestTests.At(210, 150);
         Assert.True(far.goMesh == null);
         Forest.camera.transform.position = new Vector3(210, 2, 140);
@@ -82,6 +82,10 @@ public class ForestEditTests
         Assert.True(far.goMesh.GetComponent<AltTreeInstance>().isCrossFade);
         Assert.True(r.sharedMaterials[0].IsKeywordEnabled("CROSSFADE"));
         Frames(4);
+        Assert.True(m.treesCrossFade.Count > 1);
+        Assert.True(far.goMesh.GetComponent<AltTreeInstance>().isCrossFade);
+        Assert.InRange(r.GetBlockFloat(AltTreesManager.Alpha_PropertyID), 0.05f, 0.95f);
+        Frames(30);
         Assert.False(far.goMesh.GetComponent<AltTreeInstance>().isCrossFade);
         Assert.False(r.sharedMaterials[0].IsKeywordEnabled("CROSSFADE"));
         Assert.Equal(1f, r.GetBlockFloat(AltTreesManager.Alpha_PropertyID));
@@ -175,6 +179,21 @@ public class ForestEditTests
         Assert.Null(d.altTreesPatch.treesNoGroup[d.idTree]);
         Assert.Single(changed);
         Assert.DoesNotContain("object 3 190 0 90 ", File(d));
+
+        // A rock moved into a patch that has no objects and no rock prototype yet.
+        string folder = ForestTests.NewFolder();
+        Directory.CreateDirectory(folder);
+        System.IO.File.WriteAllText(Path.Combine(folder, "patch_0_0.txt"), "prototypes 1\ntree 1 50 0 50 0 1 1 1 1 1 0 1 1 1 0\n");
+        System.IO.File.WriteAllText(Path.Combine(folder, "patch_1_0.txt"), "prototypes 3\nobject 3 10 0 90 0 1 1 1 1 1 0 1 1 1 0\n");
+        m = OpenEdit(new Vector3(210, 2, 80), folder);
+        AltTreesTrees rock = ForestTests.At(210, 90);
+        m.setSelectionTrees(new[] { rock.goMesh.transform });
+        rock.goMesh.transform.position = new Vector3(150, 0, 75);
+        m.saveTrees();
+        west = m.patches.First(p => p.stepX == 0);
+        Assert.Contains(3, west.prototypes.Select(p => p.tree.id));
+        Assert.Contains(west.treesNoGroup, t => t != null && t.getPosWorld() == new Vector3(150, 0, 75) && t.idPrototype == 3);
+        Assert.Contains("object 3 150 0 75 ", File(west.treesNoGroup.First(t => t != null)));
     }
 
     [Fact]

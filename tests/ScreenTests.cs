@@ -23,11 +23,11 @@ public class ScreenTests
         Assert.Equal("10", Fresh.Text(8));
         Assert.Equal("0.475", Fresh.Text(32));
         Assert.Equal(0.475f, Scene.balistic.optionBalistic[4].GetComponent<Slider>().value / 100f, 4);
-        Assert.Equal("3", Fresh.Text(40));
-        Assert.Equal("1577", Fresh.Text(55));
+        Assert.Equal("2", Fresh.Text(40));
+        Assert.Equal("1576", Fresh.Text(55));
         Assert.Equal("111", Fresh.Text(103));
         // Zero range 0: the path rows are the drop rows, in MOA at 1.0475 inch per 100 yards.
-        Assert.Equal((3 / 1.0475f).ToString("#.00"), Fresh.Text(72));
+        Assert.Equal((2 / 1.0475f).ToString("#.00"), Fresh.Text(72));
 
         Fresh.Start();
         Main.DistanceIsYard = false;
@@ -35,7 +35,7 @@ public class ScreenTests
         Main.IsWindMph = false;
         Scene.BuildScreens();
         Fresh.Frames(1);
-        Assert.Equal("8", Fresh.Text(40));
+        Assert.Equal("5", Fresh.Text(40));
         Assert.Equal("1", Fresh.Text(72));
         Assert.Equal("3", Fresh.Text(89));
         Assert.Equal("m", Fresh.Text(12));
@@ -57,6 +57,13 @@ public class ScreenTests
         Assert.Equal(270f, b.optionBalistic[37].transform.localEulerAngles.z, 2);
         Assert.Equal(20f, b.optionBalistic[36].transform.localEulerAngles.z, 2);
 
+        // The player turns: the wind at 300° to the heading is half effective and comes from 1 H.
+        Main.mapWindDirection = 330;
+        Main.orientationPlayer = 30;
+        Fresh.Frames(1);
+        Assert.Equal("5 mPh", Fresh.Text(130));
+        Assert.Equal("1 H", Fresh.Text(128));
+
         Main.orientationPlayer = 200;
         Fresh.Frames(1);
         Assert.Equal(" ? ", Fresh.Text(132));
@@ -66,6 +73,15 @@ public class ScreenTests
         Fresh.Frames(1);
         Assert.False(b.optionBalistic[135].activeSelf);
         Assert.False(b.optionBalistic[136].activeSelf);
+
+        // In metres the correction is counted in quarter-MOA clicks too: 3 MOA is 12 clicks.
+        Main.mapWindDirection = 0;
+        Main.orientationPlayer = 0;
+        b.optionBalistic[23].GetComponent<Dropdown>().value = 1;
+        b.ActionDropSelectDistanceUnitChange();
+        Fresh.Frames(1);
+        Assert.Equal("→ 3.00", Fresh.Text(132));
+        Assert.Equal(12f, Main.DecalageTotalBulletDirectionClic);
     }
 
     [Fact]
@@ -91,6 +107,14 @@ public class ScreenTests
         // The frame's totals are the computed correction plus the turret: cm = clicks × click × 2.54.
         Fresh.Frames(1, 0.01f);
         Assert.Equal(Mathf.Round(Main.DecalageTotalBulletHauteurClic * Main.ValeurClicMils * 2.54f), Main.DecalageTotalBulletHauteurCm);
+
+        // Yards with the wind in m/s: each frame still starts the totals from the correction.
+        b.optionBalistic[13].GetComponent<Dropdown>().value = 1;
+        b.ActionDropWindUnitChange();
+        Fresh.Frames(1, 0.01f);
+        float clicks = Main.DecalageTotalBulletHauteurClic;
+        Fresh.Frames(3, 0.01f);
+        Assert.Equal(clicks, Main.DecalageTotalBulletHauteurClic);
     }
 
     [Fact]
@@ -105,11 +129,11 @@ public class ScreenTests
         Fresh.Frames(6, 0.1f);
         b.ActionButtonTemperaturePlus();
         Fresh.Frames(9, 0.1f);
-        Assert.Equal("3", Fresh.Text(40));
+        Assert.Equal("2", Fresh.Text(40));
         Fresh.Frames(2, 0.1f);
         float drop100 = new TableCreator.TableData(2700, 168, 0.475f, 0, 100, 0, 66, 1.09f, 0).Drop[10];
         Assert.Equal(Mathf.Round(drop100 * 2.54f).ToString(), Fresh.Text(40));
-        Assert.NotEqual("3", Fresh.Text(40));
+        Assert.NotEqual("2", Fresh.Text(40));
 
         // Wind unit switches act only in yards.
         b.optionBalistic[13].GetComponent<Dropdown>().value = 0;
@@ -124,13 +148,21 @@ public class ScreenTests
         b.ActionDropPressureUnitChange();
         Assert.Equal("hPa", Fresh.Text(12));
         Assert.Equal("1013", Fresh.Text(11));
+
+        // The altitude is stored in feet: metres show it divided by 3.28084.
+        Main.AltitudeValue = 1000;
+        b.ActionDropSelectDistanceUnitChange();
+        Assert.Equal("305", Fresh.Text(11));
     }
 
     [Fact]
     public void WeatherButtonsKeepTheirLimits()
     {
         BalisticController b = Open();
-        for (int i = 0; i < 15; i++) b.ActionButtonWindPlus();
+        b.ActionButtonWindPlus();
+        Fresh.Frames(1);
+        Assert.Equal("11 mPh", Fresh.Text(130));
+        for (int i = 0; i < 14; i++) b.ActionButtonWindPlus();
         Assert.Equal(21f, Main.windValue);
         Main.IsWindMph = false;
         Main.windValue = 20;
@@ -190,6 +222,11 @@ public class ScreenTests
         b.optionBalistic[0].GetComponentInChildren<Text>().text = "338 Lapua";
         b.ActionSelectRifleClicked();
         Assert.Equal("338 Lapua", b.nameRifle);
+        // Saving stores the scope dropdown's unit.
+        b.ActionSaveClicked();
+        Assert.True(Main.IsMOA);
+        b.optionBalistic[38].GetComponent<Dropdown>().value = 1;
+        b.ActionSaveClicked();
         b.ActionSaveClicked();
         Assert.False(Main.IsMOA);
 
@@ -238,6 +275,8 @@ public class ScreenTests
         // 250 m, wind 5 at 90°: 25 × 5 / 10 × cos(180°) plus the X turret's 1 × 2.5.
         Assert.Equal(-10f, c.CalculDecallageX(250, 5, 90), 2);
         Assert.Equal(-45f, c.CalculDecallageY(0), 3);
+        // 1850 m: rows 18 and 19 (-360, -380) give -370, the Y turret adds 2 × 18.5.
+        Assert.Equal(-333f, c.CalculDecallageY(1850), 3);
         c.myCalculatorData.SetDecallageY(7);
         Assert.Equal(7f, c.myCalculatorData.valDecallageY);
     }

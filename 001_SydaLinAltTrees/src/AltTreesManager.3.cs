@@ -305,15 +305,15 @@ namespace SydaLin.AltTrees {
         public void setFloatingOriginJump(Vector3 vector)
         {
             int step;
-            step = Mathf.FloorToInt(Mathf.Abs(vector.x / altTreesMain.altTreesManagerData.sizePatch));
+            step = (int)(vector.x / altTreesMain.altTreesManagerData.sizePatch);
             jump.x += step;
             vector.x -= altTreesMain.altTreesManagerData.sizePatch * step;
 
-            step = Mathf.FloorToInt(Mathf.Abs(vector.y / altTreesMain.altTreesManagerData.sizePatch));
+            step = (int)(vector.y / altTreesMain.altTreesManagerData.sizePatch);
             jump.y += step;
             vector.y -= altTreesMain.altTreesManagerData.sizePatch * step;
 
-            step = Mathf.FloorToInt(Mathf.Abs(vector.z / altTreesMain.altTreesManagerData.sizePatch));
+            step = (int)(vector.z / altTreesMain.altTreesManagerData.sizePatch);
             jump.z += step;
             vector.z -= altTreesMain.altTreesManagerData.sizePatch * step;
 

@@ -12,12 +12,9 @@ namespace SydaLin.AltTrees {
             // Walks the list backwards because finished entries are removed with RemoveAt during
             // the loop; going forwards would skip the element that slides into the freed slot.
             for (int a = tempInt; a >= 0 ; a--) {
-                if (Application.isPlaying) {
-                    // Outside play mode the remaining time is not read from Time.time here, so
-                    // tempFloatNext keeps whatever value the field already held. The time checks
-                    // below depend on that field being set elsewhere in edit mode.
-                    tempFloatNext = treesCrossFade[a].crossFadeTime - Time.time;
-                }
+                // Remaining time of this entry, in play mode and in the editor alike: the fade was
+                // started with its end on the same clock.
+                tempFloatNext = treesCrossFade[a].crossFadeTime - Time.time;
                 // A fade whose remaining time has reached zero or gone negative is finished. This
                 // branch sets the final state for its id, resets the shader values and takes the
                 // entry out of treesCrossFade.

@@ -38,7 +38,7 @@ namespace SydaLin.AltTrees
 									0)==false) {
 
 									isAddNewPatch=true;
-									quads[ai.patchID].removeTree(att,true);
+									quads[ai.patchID].removeTree(att,false);
 
 									// The patch grid works in shifted coordinates, world position
 									// plus jump*sizePatch plus jumpPos. For example, with

@@ -90,9 +90,10 @@ public class BalisticController : MonoBehaviour
             
         }
         
-        // Wind angle relative to where the player faces, rounded to whole degrees;
-        // updateCalculPaper reads it every frame.
+        // Wind angle relative to where the player faces, rounded to whole degrees, and the
+        // effective wind at that angle; updateCalculPaper reads both every frame.
         Main.playerWindDirection = Mathf.Round(Main.mapWindDirection - Main.orientationPlayer);
+        Main.windValueFullEffect = Mathf.Round(Main.windValue * (Mathf.Cos(Main.playerWindDirection * 2f * Mathf.PI / 360f)));
         
         // The +270 offset and the sign flip turn a relative wind angle into the dial's rotation.
         // The same -angle+270 is used for the clock hour in updateCalculPaper.
@@ -446,8 +447,9 @@ public class BalisticController : MonoBehaviour
             optionBalistic[23].GetComponent<Dropdown>().GetComponentInChildren<Text>().text = ("M");
             optionBalistic[39].GetComponent<Text>().GetComponentInChildren<Text>().text = ("Vertical adjustment cm");
             optionBalistic[121].GetComponent<Text>().GetComponentInChildren<Text>().text = ("M");
-            // 3.28084 is the feet-per-metre factor, applied to the stored altitude for display.
-            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue * 3.28084f)).ToString();
+            // 3.28084 is the feet-per-metre factor: the stored altitude, in feet, is divided by it
+            // for display.
+            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue / 3.28084f)).ToString();
             optionBalistic[8].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue*0.44704f)).ToString();
             optionBalistic[13].GetComponent<Dropdown>().value = 1;
             Main.IsWindMph = false;
@@ -496,8 +498,8 @@ public class BalisticController : MonoBehaviour
     }
    
     /// <summary>
-    /// The effective wind is computed from the value before the increment, so it reflects the new
-    /// speed only at the next refreshTable.
+    /// The effective wind is computed here from the value before the increment; the next frame and
+    /// the refreshTable scheduled below compute it from the new speed.
     /// </summary>
     public void ActionButtonWindPlus()
     {
@@ -528,6 +530,8 @@ public class BalisticController : MonoBehaviour
 
 
         }
+        StopAllCoroutines();
+        StartCoroutine(Refresh());
     }
     public void ActionButtonWindMinus()
     {
@@ -548,11 +552,13 @@ public class BalisticController : MonoBehaviour
             }
             if (!Main.IsWindMph)
             {
-                Main.windValue -= 2;
+                Main.windValue = Mathf.Max(0, Main.windValue - 2);
 
                 optionBalistic[8].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue * 0.44704f)).ToString();
             }
         }
+        StopAllCoroutines();
+        StartCoroutine(Refresh());
     }
     public void ActionDropTemperatureUnitChange()
     {
@@ -635,7 +641,7 @@ public class BalisticController : MonoBehaviour
         {
             optionBalistic[12].GetComponent<Text>().GetComponentInChildren<Text>().text = ("m");
             optionBalistic[10].GetComponent<Text>().GetComponentInChildren<Text>().text = ("Altitude");
-            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue*3.28084f)).ToString();
+            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue/3.28084f)).ToString();
         }
         // Tracks the toggle by flipping, not from the dropdown, so it relies on one call per real
         // change.
@@ -653,7 +659,7 @@ public class BalisticController : MonoBehaviour
            
             Main.AltitudeValue= Main.AltitudeValue+10;
 
-            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue * 3.28084f)).ToString();
+            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue / 3.28084f)).ToString();
         }
         if (optionBalistic[21].GetComponent<Dropdown>().value == 0 && Main.DistanceIsYard)//FEET
         {
@@ -685,7 +691,7 @@ public class BalisticController : MonoBehaviour
         {
         
             Main.AltitudeValue = Main.AltitudeValue-10;
-            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue * 3.28084f)).ToString();
+            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue / 3.28084f)).ToString();
         }
         if (optionBalistic[21].GetComponent<Dropdown>().value == 0 && Main.DistanceIsYard)//feet
         {
@@ -1103,11 +1109,15 @@ public class BalisticController : MonoBehaviour
         }
      
         var windDegrees = Mathf.Round(-Main.playerWindDirection + 270f);
-        // Subtracts one full turn only for values of 360 and above; values below 0 are left as
-        // they are.
+        // Brings the angle into 0 to 359: one full turn off for values of 360 and above, full
+        // turns added to values below 0.
         if (windDegrees >= 360)
         {
             windDegrees = windDegrees - 360;
+        }
+        while (windDegrees < 0)
+        {
+            windDegrees = windDegrees + 360;
         }
         // Clock hour from degrees at 30° per hour, e.g. 90° → 12 − 3 = 9 H. An hour of 0 is shown
         // as 12.
@@ -1118,24 +1128,23 @@ public class BalisticController : MonoBehaviour
         }
             var windCos = Mathf.Round(windDegrees);
         optionBalistic[128].GetComponent<Text>().GetComponentInChildren<Text>().text = (HTable+" H").ToString();
-        if (Main.IsWindMph&&Main.DistanceIsYard)
+        if (Main.IsWindMph)
         {
             optionBalistic[127].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValue).ToString() + (" mPh");
             optionBalistic[129].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValue).ToString() + (" x SIN ( "+windCos+" °)");
             optionBalistic[130].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValueFullEffect).ToString() + (" mPh");//windValue corrigée du bon vent du joueur
-            // Table row for the target distance at 10 units per row, e.g. 503 → 50. It must stay
-            // below the table length or the read throws.
-            var DivideARound = Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f));//pour donner la bonne valeur par 10m a la distance centralisée
+            // Table row for the target distance at 10 units per row, e.g. 503 → 50, and at least row
+            // 1. It must stay below the table length or the read throws.
+            var DivideARound = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée
             float GetWind = WindTable[DivideARound];
             // Drift = effective wind × table drift / 5, so the table entry is treated as drift per
             // 5 mph, e.g. 10 mph × 4 in / 5 → 8 in.
             Main.DecalageBulletDirection = Mathf.Round((Main.windValueFullEffect * GetWind )/5f);
             float huntingmakesyoubetter = (Main.windValueFullEffect * GetWind )/ 5f;
             // Converts the drift to MOA at the row distance (1.0475 in per 100), then rounds to a
-            // quarter MOA, e.g. 1.13 → 1.25. At row 0 the divisor is zero.
+            // quarter MOA, e.g. 1.13 → 1.25.
             huntingmakesyoubetter = (Mathf.Round(huntingmakesyoubetter / (0.010475f * (float)(DivideARound) * 10f) / 0.25f)) * 0.25f;
-            // Quarter-MOA clicks, so 1.25 MOA → 5 clicks. The metric branch stores the MOA value
-            // without the × 4.
+            // Quarter-MOA clicks, so 1.25 MOA → 5 clicks, in both branches.
             Main.DecalageTotalBulletDirectionClic = huntingmakesyoubetter * 4f;
                 if (Main.IsMOA == false)//si mils change le clic de mon string huntingmakgesyoubetter
                 {
@@ -1143,7 +1152,7 @@ public class BalisticController : MonoBehaviour
                 // 1.25 → 4.
                 huntingmakesyoubetter = Mathf.Round(huntingmakesyoubetter / 0.293f);
                 }
-            var DivideARoundB= Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f));//pour donner la bonne valeur par 10m a la distance centralisée à la hauteur de  Bullet
+            var DivideARoundB= Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée à la hauteur de  Bullet
             Main.DecalageBulletHauteur = BulletPathArray[DivideARoundB];
             // Same quarter-MOA rounding as the windage, using the bullet path at the target row.
             // It overwrites the raw value read just before.
@@ -1195,31 +1204,31 @@ public class BalisticController : MonoBehaviour
                 optionBalistic[134].GetComponent<Text>().GetComponentInChildren<Text>().text = (" ? ");
             }
         }
-        // Metric branch. It runs only when wind is m/s and distance is metres; mixed settings skip
-        // both branches and leave the last values on screen.
-        if (!Main.IsWindMph && !Main.DistanceIsYard)
+        // Metric branch. It runs whenever wind is in m/s, so one of the two branches sets the click
+        // totals on every frame before UpdateScope adds the turret offsets.
+        if (!Main.IsWindMph)
         {
             optionBalistic[127].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue * 0.44704f)).ToString() + (" m/s");
             optionBalistic[129].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue * 0.44704f)).ToString() + (" x COS ( " + windCos + " °)");
             optionBalistic[130].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValueFullEffect * 0.44704f)).ToString() + (" m/s");//windValue corrigée du bon vent du joueur
-            var DivideARound = Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f));//pour donner la bonne valeur par 10m a la distance centralisée
+            var DivideARound = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée
             float GetWind = WindTable[DivideARound];
             Main.DecalageBulletDirection = Mathf.Round((Main.windValueFullEffect * GetWind) / 5f);
             float huntingmakesyoubetter = (Main.windValueFullEffect * GetWind) / 5f;
             huntingmakesyoubetter = (Mathf.Round(huntingmakesyoubetter / (0.010475f * (float)(DivideARound) * 10f) / 0.25f)) * 0.25f;
-            Main.DecalageTotalBulletDirectionClic = huntingmakesyoubetter;
+            Main.DecalageTotalBulletDirectionClic = huntingmakesyoubetter * 4f;
             if (Main.IsMOA == false)//si mils change le clic de mon string huntingmakgesyoubetter
             {
                 huntingmakesyoubetter = Mathf.Round(huntingmakesyoubetter / 0.293f);
             }
-            var DivideARoundB = Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f));//pour donner la bonne valeur par 10m a la distance centralisée à la hauteur de  Bullet
+            var DivideARoundB = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée à la hauteur de  Bullet
             Main.DecalageBulletHauteur = BulletPathArray[DivideARoundB];
             Main.DecalageBulletHauteur = (Mathf.Round(BulletPathArray[DivideARoundB] / (0.010475f * (float)(DivideARoundB) * 10f) / 0.25f)) * 0.25f;
             if (Main.IsMOA == false)//si mils change le string vertical clic
             {
                 Main.DecalageBulletHauteur = Mathf.Round(Main.DecalageBulletHauteur / 0.293f);
             }
-            Main.DecalageTotalBulletHauteurClic = Main.DecalageBulletHauteur;
+            Main.DecalageTotalBulletHauteurClic = Main.IsMOA ? Main.DecalageBulletHauteur * 4 : Main.DecalageBulletHauteur;
             if (Main.DecalageBulletHauteur >= 0)
             {
                 optionBalistic[134].GetComponent<Text>().GetComponentInChildren<Text>().text = ("↑ " + (Mathf.Abs(Main.DecalageBulletHauteur)).ToString("#.00"));
@@ -1321,11 +1330,10 @@ public class BalisticController : MonoBehaviour
         angleDefaultUnit = newAngleDefaultUnit;
     }
     /// <summary>
-    /// Flips IsMOA without touching the scope dropdown, so the dropdown and the flag can disagree
-    /// afterwards.
+    /// Stores the turret unit chosen in the scope dropdown: 0 is MOA, 1 is mils.
     /// </summary>
     public void changeTourrelleDefaultUnit()
     {
-        Main.IsMOA= !Main.IsMOA;
+        Main.IsMOA= optionBalistic[38].GetComponent<Dropdown>().value == 0;
     }
 }

@@ -64,9 +64,9 @@ public class Table : MonoBehaviour
             DropTableHauteur[14] = -280f;
             DropTableHauteur[15] = -300f;
             DropTableHauteur[16] = -320f;
-            DropTableHauteur[17] = -360f;
-            DropTableHauteur[18] = -180f;
-            DropTableHauteur[19] =-190f;
+            DropTableHauteur[17] = -340f;
+            DropTableHauteur[18] = -360f;
+            DropTableHauteur[19] =-380f;
 
 
 

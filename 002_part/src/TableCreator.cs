@@ -63,7 +63,6 @@ public class TableCreator : MonoBehaviour
             print("ballisticCoefficient" + ballisticCoefficient);
             print("zeroRange" + zeroRange);
 
-            scopeHeight = 1.09f;
             DistanceUnitMeter = isUnitMeter;
             // Holds 17 coarse distances, startDistance + k * rangeIncrement for k = 0 to 16. For
             // example, start 0 and step 100 give 0, 100, ..., 1600.
@@ -443,10 +442,10 @@ public class TableCreator : MonoBehaviour
             G7_vt[33] = G7a[Array.IndexOf(G7_LookupTable, Change[33])];
             G7a_vt[33] = G7b[Array.IndexOf(G7_LookupTable, Change[33])];
             G7b_vt[33] = G7c[Array.IndexOf(G7_LookupTable, Change[33])];
-            tempvt2[50] = G7_vt[33] + G7a_vt[33] * (velocity - Change[33]) + G7b_vt[33] * (velocity - Change[33]) * 2;
-            tempvt2[51] = G1_vt[33] + G1a_vt[33] * (velocity - Change[33]) + G1b_vt[33] * (velocity - Change[33]) * 2;
+            tempvt2[50] = G7_vt[33] + G7a_vt[33] * (velocity - Change[33]) + G7b_vt[33] * (velocity - Change[33]) * (velocity - Change[33]);
+            tempvt2[51] = G1_vt[33] + G1a_vt[33] * (velocity - Change[33]) + G1b_vt[33] * (velocity - Change[33]) * (velocity - Change[33]);
             // Altitude factor. It is exactly 1 at altitude 0.
-            tempvt2[53] = 1 - 0.0000359596f * altitude + 0.00000000047741f * altitude * 2;
+            tempvt2[53] = 1 - 0.0000359596f * altitude + 0.00000000047741f * altitude * altitude;
             // Temperature ratio against 518.67 on the Rankine scale (59 °F). For example, 65 °F
             // gives 518.67 / 524.67 ≈ 0.9886, and any temperature above 59 °F gives a value below
             // 1.
@@ -728,9 +727,9 @@ public class TableCreator : MonoBehaviour
                 G7b_vt[49] = G7c[x + 32];
             }
 
-            tempvt2[50] = G7_vt[33] + G7a_vt[33] * (velocity - Change[33]) + G7b_vt[33] * (velocity - Change[33]) * 2;
-            tempvt2[51] = G1_vt[33] + G1a_vt[33] * (velocity - Change[33]) + G1b_vt[33] * (velocity - Change[33]) * 2;
-            tempvt2[53] = 1 - 0.0000359596f * altitude + 0.00000000047741f * altitude * 2;
+            tempvt2[50] = G7_vt[33] + G7a_vt[33] * (velocity - Change[33]) + G7b_vt[33] * (velocity - Change[33]) * (velocity - Change[33]);
+            tempvt2[51] = G1_vt[33] + G1a_vt[33] * (velocity - Change[33]) + G1b_vt[33] * (velocity - Change[33]) * (velocity - Change[33]);
+            tempvt2[53] = 1 - 0.0000359596f * altitude + 0.00000000047741f * altitude * altitude;
             tempvt2[54] = (518.67f / (459.67f + temperature));
             tempvt2[52] = tempvt2[53] * tempvt2[54];
             tempvt2[33] = tempvt2[51] + 3 * G1[5] / (ballisticCoefficient / tempvt2[54]);
