@@ -39,6 +39,14 @@ public class ScreenTests
         Assert.Equal("1", Fresh.Text(72));
         Assert.Equal("3", Fresh.Text(89));
         Assert.Equal("m", Fresh.Text(12));
+
+        // The stored altitude is in feet: a start in metres shows it divided by 3.28084.
+        Fresh.Start();
+        Main.DistanceIsYard = false;
+        Main.AltitudeValue = 1000;
+        Scene.BuildScreens();
+        Fresh.Frames(1);
+        Assert.Equal("305", Fresh.Text(11));
     }
 
     [Fact]

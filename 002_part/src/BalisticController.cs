@@ -187,6 +187,7 @@ public class BalisticController : MonoBehaviour
         {
             optionBalistic[12].GetComponent<Text>().GetComponentInChildren<Text>().text = "m";
             optionBalistic[10].GetComponent<Text>().GetComponentInChildren<Text>().text = "Altitude";
+            optionBalistic[11].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.AltitudeValue / 3.28084f)).ToString();
         }
         if ( !Main.IsFahrenheit)
         {
