@@ -3,7 +3,7 @@ using UnityEngine;
 namespace SydaLin.AltTrees
 {
     /// <summary>
-    /// Wind modes of a prototype, compared with plain ints by the manager.
+    /// Wind modes of a prototype.
     /// </summary>
     public static class WindMode
     {

@@ -37,12 +37,8 @@ namespace SydaLin.AltTrees {
 		public List<AltTreesQuad> quadsToRender = new List<AltTreesQuad>();
 		Quaternion quaternionIdentity = Quaternion.identity;
 		private MaterialPropertyBlock propBlock;
-		private MeshRenderer meshRendererTemp;
-		private MeshFilter meshFilterTemp;
 		private bool GCCollect = false;
 		private GameObject goTemp;
-
-		private objBillboardPool objBillboardTemp;
 
 		Vector3 vectTemp;
 		Vector3 _directionWind = new Vector3();
@@ -103,9 +99,9 @@ namespace SydaLin.AltTrees {
 		/// appears twice, the first slot is returned.
 		/// </summary>
 		int getPrototypeIndex(int idPrototype) {
-			for (int prototypeLength = 0; prototypeLength < treePrototypeIds.Length; prototypeLength++) {
-				if (treePrototypeIds[prototypeLength] == idPrototype) {
-					return prototypeLength;
+			for (int i = 0; i < treePrototypeIds.Length; i++) {
+				if (treePrototypeIds[i] == idPrototype) {
+					return i;
 				}
 			}
 			return -1;
@@ -124,9 +120,8 @@ namespace SydaLin.AltTrees {
 				gpuInstancingCount = 500;
 				if (SystemInfo.graphicsDeviceType == UnityEngine.Rendering.GraphicsDeviceType.OpenGLES3 || SystemInfo.graphicsDeviceType == UnityEngine.Rendering.GraphicsDeviceType.OpenGLCore || SystemInfo.graphicsDeviceType == UnityEngine.Rendering.GraphicsDeviceType.Metal) {
 					// On OpenGL ES 3, OpenGL Core and Metal the per-draw instance count is cut to
-					// a quarter, so 500 becomes 125. The integer division happens before the float
-					// cast, so FloorToInt has nothing left to round.
-					gpuInstancingCount = Mathf.FloorToInt((float)(gpuInstancingCount / 4));
+					// a quarter, so 500 becomes 125.
+					gpuInstancingCount = gpuInstancingCount / 4;
 				}
 				// Every billboard batch array shares gpuInstancingCount as its length, so a batch
 				// can never hold more entries than that. Without instancing support these arrays
@@ -149,7 +144,7 @@ namespace SydaLin.AltTrees {
 			// of allocating a new one. If the method is not found, mi is null and CreateDelegate
 			// throws, so Init stops before isInit is set.
 			System.Reflection.MethodInfo mi = typeof(GeometryUtility).GetMethod("Internal_ExtractPlanes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static, null, new System.Type[] { typeof(Plane[]), typeof(Matrix4x4) }, null);
-			ExtractPlanes = (Action<Plane[], Matrix4x4>)Delegate.CreateDelegate(typeof(Action<Plane[], Matrix4x4>), mi) as Action<Plane[], Matrix4x4>;
+			ExtractPlanes = (Action<Plane[], Matrix4x4>)Delegate.CreateDelegate(typeof(Action<Plane[], Matrix4x4>), mi);
 			//propBlock
 			propBlock = new MaterialPropertyBlock();
 			mpbTemp = new MaterialPropertyBlock();
@@ -288,18 +283,13 @@ namespace SydaLin.AltTrees {
 			}
 		}
 
-		private int p1;
-		private int p2;
-
 		private int curLOD;
-		float pp;
 		float _speedWind;
 		bool starStatWind = false;
 		float tempFloatNext;
 
 		private AltTreeInstance altTreeInstanceTemp;
 		private Renderer rendererTemp;
-		private Material[] matsTemp;
 		private Material matTemp;
 
 		void Update() {

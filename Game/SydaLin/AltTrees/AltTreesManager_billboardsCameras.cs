@@ -23,24 +23,14 @@ namespace SydaLin.AltTrees
 			Vector2[] uv3=new Vector2[4];
 			// Two triangles, (3,2,0) and (2,1,0), over corners 0..3. createMeshBillboards uses the
 			// same winding for each tree, so both meshes face the same way.
-			int[] indeces=new int[6]{3,2,0,2,1,0};
+			int[] indices=new int[6]{3,2,0,2,1,0};
 			
-			
-			Vector2 uv1_0=new Vector2(0,0);
-			Vector2 uv1_1=new Vector2(1/3f,0);
-			Vector2 uv1_2=new Vector2(1/3f,1/3f);
-			Vector2 uv1_3=new Vector2(0,1/3f);
 			
 			v[0]=Vector3.zero;
 			v[1]=Vector3.zero;
 			v[2]=Vector3.zero;
 			v[3]=Vector3.zero;
 			
-			uv[0]=uv1_0;
-			uv[1]=uv1_1;
-			uv[2]=uv1_2;
-			uv[3]=uv1_3;
-			
 			uvs2_0.x=-1;
 			uvs2_0.y=-1;
 			
@@ -59,27 +49,6 @@ namespace SydaLin.AltTrees
 			uvs2_3.x=-1;
 			uvs2_3.y=1;
 			
-			uv2[3]=uvs2_3;
-			
-			
-			uvs2_0.x=-1;
-			uvs2_0.y=-1;
-			
-			
-			uvs2_1.x=1;
-			uvs2_1.y=-1;
-			
-			
-			uvs2_2.x=1;
-			uvs2_2.y=1;
-			
-			
-			uvs2_3.x=-1;
-			uvs2_3.y=1;
-			
-			uv2[0]=uvs2_0;
-			uv2[1]=uvs2_1;
-			uv2[2]=uvs2_2;
 			uv2[3]=uvs2_3;
 			
 			
@@ -90,7 +59,7 @@ namespace SydaLin.AltTrees
 			
 			
 			
-			m.SetIndices(indeces, MeshTopology.Triangles, 0);
+			m.SetIndices(indices, MeshTopology.Triangles, 0);
 			
 			m.hideFlags=HideFlags.HideAndDontSave;
 			
@@ -143,28 +112,20 @@ namespace SydaLin.AltTrees
 							
 							
 							int meshVertices;
-							int meshUV;
-							int meshUV2;
-							int meshUV3;
-							int meshTriangles;
 							
 							
 							// Each tree takes 4 vertices, so the cap of 16249 trees gives 64996
 							// vertices per mesh. That stays under the 65535 limit of Unity's
 							// default 16-bit index format.
 							meshVertices=Mathf.Clamp(_prefsCount, 0, 16249);
-							meshUV=Mathf.Clamp(_prefsCount, 0, 16249);
-							meshUV2=Mathf.Clamp(_prefsCount, 0, 16249);
-							meshUV3=Mathf.Clamp(_prefsCount, 0, 16249);
-							meshTriangles=Mathf.Clamp(_prefsCount, 0, 16249);
 							
 							
-							Vector3[] v=new Vector3[meshVertices*4];
-							Vector2[] v2=new Vector2[meshUV*4];
-							Vector2[] v3=new Vector2[meshUV2*4];
-							Vector2[] v4=new Vector2[meshUV3*4];
-							Color[] v5=new Color[meshVertices*4];
-							int[] tri=new int[meshTriangles*6];
+							Vector3[] vertices=new Vector3[meshVertices*4];
+							Vector2[] uv=new Vector2[meshVertices*4];
+							Vector2[] uv2=new Vector2[meshVertices*4];
+							Vector2[] uv3=new Vector2[meshVertices*4];
+							Color[] colors=new Color[meshVertices*4];
+							int[] tri=new int[meshVertices*6];
 							
 							
 							int nMesh=0;
@@ -191,9 +152,9 @@ namespace SydaLin.AltTrees
 								{
 									if(att.idPrototype==patches[quad.patchID].prototypes[i].tree.id)
 									{
-										if(n*4>=v.Length)
+										if(n*4>=vertices.Length)
 										{
-											Debug.Log(n+", "+v.Length+", "+_prefsCount);
+											Debug.Log(n+", "+vertices.Length+", "+_prefsCount);
 										}
 										
 										// All four corners share one world point, and the quad is
@@ -201,33 +162,33 @@ namespace SydaLin.AltTrees
 										// half the height plus the prototype's up offset. With
 										// size 10, heightScale 2 and up 1, the centre rises by 10
 										// + 2 = 12.
-										v[n*4]=att.getPosWorldBillboard();
-										v[n*4].y+=((at.size*att.heightScale/2f)+(at.up*att.heightScale));
-										v[n*4+1]=v[n*4];
-										v[n*4+2]=v[n*4];
-										v[n*4+3]=v[n*4];
+										vertices[n*4]=att.getPosWorldBillboard();
+										vertices[n*4].y+=((at.size*att.heightScale/2f)+(at.up*att.heightScale));
+										vertices[n*4+1]=vertices[n*4];
+										vertices[n*4+2]=vertices[n*4];
+										vertices[n*4+3]=vertices[n*4];
 										
-										v2[n*4]=uvs_0;
-										v2[n*4+1]=uvs_1;
-										v2[n*4+2]=uvs_2;
-										v2[n*4+3]=uvs_3;
+										uv[n*4]=uvs_0;
+										uv[n*4+1]=uvs_1;
+										uv[n*4+2]=uvs_2;
+										uv[n*4+3]=uvs_3;
 										
 										
 										// Debug mode swaps per-tree colours for one random colour
 										// per mesh chunk, so the chunk splits show up.
 										if(!altTreesMain.altTreesManagerData.drawDebugBillboards)
 										{
-											v5[n*4]=att.color;
-											v5[n*4+1]=att.color;
-											v5[n*4+2]=att.color;
-											v5[n*4+3]=att.color;
+											colors[n*4]=att.color;
+											colors[n*4+1]=att.color;
+											colors[n*4+2]=att.color;
+											colors[n*4+3]=att.color;
 										}
 										else
 										{
-											v5[n*4]=colorTemp;
-											v5[n*4+1]=colorTemp;
-											v5[n*4+2]=colorTemp;
-											v5[n*4+3]=colorTemp;
+											colors[n*4]=colorTemp;
+											colors[n*4+1]=colorTemp;
+											colors[n*4+2]=colorTemp;
+											colors[n*4+3]=colorTemp;
 										}
 										
 										
@@ -236,28 +197,28 @@ namespace SydaLin.AltTrees
 										// ±10).
 										uvs2_0.x=(-at.size*att.widthScale)/2;
 										uvs2_0.y=(-at.size*att.heightScale)/2;
-										v3[n*4]=uvs2_0;
+										uv2[n*4]=uvs2_0;
 										
 										uvs2_1.x=(at.size*att.widthScale)/2;
 										uvs2_1.y=(-at.size*att.heightScale)/2;
-										v3[n*4+1]=uvs2_1;
+										uv2[n*4+1]=uvs2_1;
 										
 										uvs2_2.x=(at.size*att.widthScale)/2;
 										uvs2_2.y=(at.size*att.heightScale)/2;
-										v3[n*4+2]=uvs2_2;
+										uv2[n*4+2]=uvs2_2;
 										
 										uvs2_3.x=(-at.size*att.widthScale)/2;
 										uvs2_3.y=(at.size*att.heightScale)/2;
-										v3[n*4+3]=uvs2_3;
+										uv2[n*4+3]=uvs2_3;
 										
 										
 										// Only x of uv3 carries the tree's rotation, and all four
 										// corners get the same value.
 										uvs3Vect.x=att.rotation;
-										v4[n*4]=uvs3Vect;
-										v4[n*4+1]=uvs3Vect;
-										v4[n*4+2]=uvs3Vect;
-										v4[n*4+3]=uvs3Vect;
+										uv3[n*4]=uvs3Vect;
+										uv3[n*4+1]=uvs3Vect;
+										uv3[n*4+2]=uvs3Vect;
+										uv3[n*4+3]=uvs3Vect;
 										
 										
 										tri[n*6]=n*4+3;
@@ -290,11 +251,11 @@ namespace SydaLin.AltTrees
 									// prefix. Both names carry the prototype index and the LOD.
 									me.name="-mesh_"+i+"_"+quad.LOD;
 									
-									me.vertices=v;
-									me.uv=v2;
-									me.uv2=v3;
-									me.uv3=v4;
-									me.colors=v5;
+									me.vertices=vertices;
+									me.uv=uv;
+									me.uv2=uv2;
+									me.uv3=uv3;
+									me.colors=colors;
 									
 									me.SetIndices(tri, MeshTopology.Triangles, 0);
 									
@@ -326,11 +287,11 @@ namespace SydaLin.AltTrees
  									// The next chunk's array size is clamped to 0..16250.
  									int meshVerticesNext=Mathf.Clamp(_prefsCount-nMesh*meshVertices+meshVertices, 0, 16250);
 									
-									v=new Vector3[meshVerticesNext*4];
-									v2=new Vector2[meshVerticesNext*4];
-									v3=new Vector2[meshVerticesNext*4];
-									v4=new Vector2[meshVerticesNext*4];
-									v5=new Color[meshVerticesNext*4];
+									vertices=new Vector3[meshVerticesNext*4];
+									uv=new Vector2[meshVerticesNext*4];
+									uv2=new Vector2[meshVerticesNext*4];
+									uv3=new Vector2[meshVerticesNext*4];
+									colors=new Color[meshVerticesNext*4];
 									tri=new int[meshVerticesNext*6];
 									
 									n=0;
@@ -354,11 +315,11 @@ namespace SydaLin.AltTrees
 							// The last chunk is stored even when it holds no trees from the loop.
 							me.name="+mesh_"+i+"_"+quad.LOD;
 							
-							me.vertices=v;
-							me.uv=v2;
-							me.uv2=v3;
-							me.uv3=v4;
-							me.colors=v5;
+							me.vertices=vertices;
+							me.uv=uv;
+							me.uv2=uv2;
+							me.uv3=uv3;
+							me.colors=colors;
 							
 							me.SetIndices(tri, MeshTopology.Triangles, 0);
 							
@@ -415,21 +376,21 @@ namespace SydaLin.AltTrees
 			if(cam!=null)
 			{
 				
-				bool camNoNull=false;
+				bool isCamInList=false;
 				
 				for(int i=0; i<cameras.Length; i++)
 				{
 					
 					if(cameras[i].Equals(cam))
 					{
-						camNoNull=true;
+						isCamInList=true;
 						break;
 					}
 				}
 				
 				
 				
-				if(!camNoNull)
+				if(!isCamInList)
 				{
 					
 					camerasTemp=cameras;
@@ -472,20 +433,20 @@ namespace SydaLin.AltTrees
 				
 				if(cameras.Length>0)
 				{
-					bool camNoNull=false;
+					bool isCamInList=false;
 					
 					for(int i=0; i<cameras.Length; i++)
 					{
 						
 						if(cameras[i].Equals(cam))
 						{
-							camNoNull=true;
+							isCamInList=true;
 							break;
 						}
 					}
 					
 					
-					if(camNoNull)
+					if(isCamInList)
 					{
 						
 						int j=0;

@@ -6,12 +6,9 @@ namespace SydaLin.AltTrees {
     public partial class AltTreesManager : MonoBehaviour {
 
         private void checkCrossFade() {
-            int tempInt;
-            tempInt = treesCrossFade.Count - 1;
-
             // Walks the list backwards because finished entries are removed with RemoveAt during
             // the loop; going forwards would skip the element that slides into the freed slot.
-            for (int a = tempInt; a >= 0 ; a--) {
+            for (int a = treesCrossFade.Count - 1; a >= 0 ; a--) {
                 // Remaining time of this entry, in play mode and in the editor alike: the fade was
                 // started with its end on the same clock.
                 tempFloatNext = treesCrossFade[a].crossFadeTime - Time.time;
@@ -29,14 +26,14 @@ namespace SydaLin.AltTrees {
                         // built property block. Full alpha, zero Ind and zero smooth leave the
                         // tree drawn as a plain opaque mesh.
                         if (!Application.isPlaying) {
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).sharedMaterials = treesPoolArray[treesCrossFade[a].idPrototypeIndex].objsArray[treesCrossFade[a].currentLOD].materialsMesh;
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.sharedMaterials = treesPoolArray[treesCrossFade[a].idPrototypeIndex].objsArray[treesCrossFade[a].currentLOD].materialsMesh;
                             propBlock.Clear();
                             propBlock.SetColor(HueVariationLeave_PropertyID, treesCrossFade[a].color);
                             propBlock.SetColor(HueVariationBark_PropertyID, treesCrossFade[a].colorBark);
                             propBlock.SetFloat(Alpha_PropertyID, 1f);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, 0f);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                             treesCrossFade[a].alphaPropBlockMesh = 1f;
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             treesCrossFade[a].smoothPropBlock = 0f;
@@ -55,14 +52,14 @@ namespace SydaLin.AltTrees {
                         delObjBillboard(treesCrossFade[a]);
                     } else if (treesCrossFade[a].currentCrossFadeId == 6) {
                         if (!Application.isPlaying) {
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).sharedMaterials = treesPoolArray[treesCrossFade[a].idPrototypeIndex].objsArray[treesCrossFade[a].currentLOD].materialsMesh;
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.sharedMaterials = treesPoolArray[treesCrossFade[a].idPrototypeIndex].objsArray[treesCrossFade[a].currentLOD].materialsMesh;
                             propBlock.Clear();
                             propBlock.SetColor(HueVariationLeave_PropertyID, treesCrossFade[a].color);
                             propBlock.SetColor(HueVariationBark_PropertyID, treesCrossFade[a].colorBark);
                             propBlock.SetFloat(Alpha_PropertyID, 1f);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, 0f);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                             treesCrossFade[a].alphaPropBlockMesh = 1f;
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             treesCrossFade[a].smoothPropBlock = 0f;
@@ -157,20 +154,20 @@ namespace SydaLin.AltTrees {
                         // fade duration. For example, with crossFadeTimeBillboard = 2 and 0.5 s
                         // left, 0.5/2 = 0.25, so the billboard alpha is 1-0.25 = 0.75 while the
                         // mesh alpha is 0.25. The two alphas always add up to 1.
-                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                         treesCrossFade[a].propBlockBillboards.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockBillboard);
                         if (!Application.isPlaying) {
                             propBlock.SetColor(HueVariationLeave_PropertyID, treesCrossFade[a].color);
                             propBlock.SetColor(HueVariationBark_PropertyID, treesCrossFade[a].colorBark);
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             treesCrossFade[a].smoothPropBlock = 0f;
                             propBlock.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, 0f);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                         } else {
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].smoothPropBlock = 0f;
                             treesCrossFade[a].propBlockMesh.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             treesCrossFade[a].propBlockMesh.SetFloat(smoothValue_PropertyID, 0f);
@@ -179,15 +176,15 @@ namespace SydaLin.AltTrees {
                         if (!Application.isPlaying) {
                             propBlock.SetColor(HueVariationLeave_PropertyID, treesCrossFade[a].color);
                             propBlock.SetColor(HueVariationBark_PropertyID, treesCrossFade[a].colorBark);
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             treesCrossFade[a].smoothPropBlock = 0f;
                             propBlock.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, 0f);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                         } else {
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].smoothPropBlock = 0f;
                             treesCrossFade[a].propBlockMesh.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             treesCrossFade[a].propBlockMesh.SetFloat(smoothValue_PropertyID, 0f);
@@ -195,26 +192,26 @@ namespace SydaLin.AltTrees {
                     } else if (treesCrossFade[a].currentCrossFadeId == 8) {
                         // Id 8 only fades a billboard in. Its alpha rises from 0 to 1 as the time
                         // runs out.
-                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                         treesCrossFade[a].propBlockBillboards.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockBillboard);
                     } else if (treesCrossFade[a].currentCrossFadeId == 1) {
                         // Id 1 is the mirror of id 2. The billboard alpha falls with the time left
                         // and the mesh alpha rises, for example 0.25 and 0.75 at a quarter of the
                         // fade remaining.
-                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                         treesCrossFade[a].propBlockBillboards.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockBillboard);
                         if (!Application.isPlaying) {
                             propBlock.SetColor(HueVariationLeave_PropertyID, treesCrossFade[a].color);
                             propBlock.SetColor(HueVariationBark_PropertyID, treesCrossFade[a].colorBark);
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             treesCrossFade[a].smoothPropBlock = 0f;
                             propBlock.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, 0f);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                         } else {
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].smoothPropBlock = 0f;
                             treesCrossFade[a].propBlockMesh.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             treesCrossFade[a].propBlockMesh.SetFloat(smoothValue_PropertyID, 0f);
@@ -223,15 +220,15 @@ namespace SydaLin.AltTrees {
                         if (!Application.isPlaying) {
                             propBlock.SetColor(HueVariationLeave_PropertyID, treesCrossFade[a].color);
                             propBlock.SetColor(HueVariationBark_PropertyID, treesCrossFade[a].colorBark);
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             treesCrossFade[a].smoothPropBlock = 0f;
                             propBlock.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, 0f);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                         } else {
-                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                            treesCrossFade[a].alphaPropBlockMesh = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                             treesCrossFade[a].smoothPropBlock = 0f;
                             treesCrossFade[a].propBlockMesh.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockMesh);
                             treesCrossFade[a].propBlockMesh.SetFloat(smoothValue_PropertyID, 0f);
@@ -239,7 +236,7 @@ namespace SydaLin.AltTrees {
                     } else if (treesCrossFade[a].currentCrossFadeId == 7) {
                         // Id 7 only fades a billboard out. Its alpha follows the time left and
                         // reaches 0 at the end.
-                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
+                        treesCrossFade[a].alphaPropBlockBillboard = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeBillboard, 0f, 1f);
                         treesCrossFade[a].propBlockBillboards.SetFloat(Alpha_PropertyID, treesCrossFade[a].alphaPropBlockBillboard);
                     } else if (treesCrossFade[a].currentCrossFadeId == 3) {
                         if (!Application.isPlaying) {
@@ -251,14 +248,14 @@ namespace SydaLin.AltTrees {
                             // instead. They are measured against crossFadeTimeMesh, not the
                             // billboard duration. For example, with a duration of 1 and 0.2 s
                             // left, id 3 gets a smooth value of 0.8.
-                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
+                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
                             propBlock.SetFloat(Alpha_PropertyID, 1f);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, treesCrossFade[a].smoothPropBlock);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                         } else {
                             treesCrossFade[a].alphaPropBlockMesh = 1f;
-                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(1f - tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
+                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(1f - tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
                             treesCrossFade[a].propBlockMesh.SetFloat(smoothValue_PropertyID, treesCrossFade[a].smoothPropBlock);
                             treesCrossFade[a].propBlockMesh.SetFloat(Alpha_PropertyID, 1f);
                         }
@@ -270,14 +267,14 @@ namespace SydaLin.AltTrees {
                             treesCrossFade[a].indPropBlockMesh = 0f;
                             // Id 4 runs the smooth value in the opposite direction to id 3,
                             // falling to 0 as the time runs out.
-                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
+                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
                             propBlock.SetFloat(Alpha_PropertyID, 1f);
                             propBlock.SetFloat(Ind_PropertyID, 0f);
                             propBlock.SetFloat(smoothValue_PropertyID, treesCrossFade[a].smoothPropBlock);
-                            ((Renderer)treesCrossFade[a].crossFadeTreeMeshRenderer).SetPropertyBlock(propBlock);
+                            treesCrossFade[a].crossFadeTreeMeshRenderer.SetPropertyBlock(propBlock);
                         } else {
                             treesCrossFade[a].alphaPropBlockMesh = 1f;
-                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(tempFloatNext / (float)altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
+                            treesCrossFade[a].smoothPropBlock = Mathf.Clamp(tempFloatNext / altTreesMain.altTreesManagerData.crossFadeTimeMesh, 0f, 1f);
                             treesCrossFade[a].propBlockMesh.SetFloat(smoothValue_PropertyID, treesCrossFade[a].smoothPropBlock);
                             treesCrossFade[a].propBlockMesh.SetFloat(Alpha_PropertyID, 1f);
                         }
@@ -296,28 +293,28 @@ namespace SydaLin.AltTrees {
                 return;
             }
           
-            bool isTree = false;
-            int tree = -1;
+            bool isContained = false;
+            int patchID = -1;
             int a;
             if (isNew) {
                 // While checking for a duplicate, the first empty slot is also remembered so that
                 // it can be reused before the arrays are grown.
                 for (a = 0; a < patches.Length; a++) {
                     if (patches[a] != null && patches[a].Equals(_patch)) {
-                        isTree = true;
+                        isContained = true;
                         break;
                     }
-                    if (patches[a] == null && tree == -1) {
-                        tree = a;
+                    if (patches[a] == null && patchID == -1) {
+                        patchID = a;
                     }
                 }
-                if (isTree) {
+                if (isContained) {
                     Debug.LogError("Already contains AltTrees.");
                     return;
                 }
                 // No free slot was found, so both arrays grow by one. patches and quads must stay
                 // the same length because a patch's index is also its index into quads.
-                if (tree == -1) {
+                if (patchID == -1) {
                     AltTreesPatch[] tempPatch = patches;
                     patches = new AltTreesPatch[patches.Length + 1];
                     for (int d = 0; d < tempPatch.Length; d++) {
@@ -333,27 +330,27 @@ namespace SydaLin.AltTrees {
                     }
                     // The new quad slot is still null at this point. createQuadTree below fills it
                     // before any tree is added to it.
-                    tree = patches.Length - 1;
+                    patchID = patches.Length - 1;
                 } else {
-                    patches[tree] = _patch;
+                    patches[patchID] = _patch;
                 }
             } else {
                 for (a = 0; a < patches.Length; a++) {
                     if (patches[a] != null && patches[a].Equals(_patch)) {
-                        tree = a;
+                        patchID = a;
                         break;
                     }
                 }
 
-                if (tree == -1) {
+                if (patchID == -1) {
                     Debug.LogError("No contains AltTrees.");
                     return;
                 }
             }
             // altTreesId ties the patch to its slot. The same index is passed to checkTreesAdd for
             // every tree in the patch.
-            _patch.altTreesId = tree;
-            createQuadTree(tree);
+            _patch.altTreesId = patchID;
+            createQuadTree(patchID);
 
             int prototypeLength;
             if (isNew) {
@@ -418,7 +415,7 @@ namespace SydaLin.AltTrees {
                             // Grouped trees are added with true and ungrouped trees with false.
                             // Only the world X and Z coordinates are used to place a tree in the
                             // quad tree.
-                            quads[tree].checkTreesAdd(_patch.trees[s].getPosWorld().x, _patch.trees[s].getPosWorld().z, _patch.trees[s], tree, true);
+                            quads[patchID].checkTreesAdd(_patch.trees[s].getPosWorld().x, _patch.trees[s].getPosWorld().z, _patch.trees[s], patchID, true);
                         } else {
                             // A tree whose prototype cannot be found is flagged and its index
                             // collected. The patch's data file is then updated once for all of
@@ -440,7 +437,7 @@ namespace SydaLin.AltTrees {
                         if (_patch.treesNoGroup[s].idPrototypeIndex != -1) {
                             _patch.treesNoGroup[s].currentLOD = -1;
                             _patch.treesNoGroup[s].currentCrossFadeId = -1;
-                            quads[tree].checkTreesAdd(_patch.treesNoGroup[s].getPosWorld().x, _patch.treesNoGroup[s].getPosWorld().z, _patch.treesNoGroup[s], tree, false);
+                            quads[patchID].checkTreesAdd(_patch.treesNoGroup[s].getPosWorld().x, _patch.treesNoGroup[s].getPosWorld().z, _patch.treesNoGroup[s], patchID, false);
                         } else {
                             _patch.treesNoGroup[s].noNull = false;
                             treesNoGroupNullFix.Add(s);

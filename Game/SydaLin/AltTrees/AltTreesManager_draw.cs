@@ -53,7 +53,7 @@ namespace SydaLin.AltTrees
             {
                 for (int i = 0; i < treesPoolArray.Length; i++)
                 {
-                    attDrawBillboardsCrossFadeCount = 0;
+                    attDrawBillboardsCount = 0;
                     attDrawBillboardsCrossFadeCount = 0;
 
                     // Cached once per pool. It picks the instanced path or the per-tree DrawMesh

@@ -30,11 +30,11 @@ namespace SydaLin.AltTrees
                     // both arrays.
                     pi = this.treePrototypeIds.Length - 1;
 
-                    AltTreesPool[] att = this.treesPoolArray;
+                    AltTreesPool[] treesPoolArrayTemp = this.treesPoolArray;
                     this.treesPoolArray = new AltTreesPool[this.treesPoolArray.Length + 1];
-                    for (int j = 0; j < att.Length; j++)
+                    for (int j = 0; j < treesPoolArrayTemp.Length; j++)
                     {
-                        this.treesPoolArray[j] = att[j];
+                        this.treesPoolArray[j] = treesPoolArrayTemp[j];
                     }
                     this.treesPoolArray[pi] = new AltTreesPool();
 
@@ -153,18 +153,18 @@ namespace SydaLin.AltTrees
                             }
 
                             // The wind keyword is on only when wind is started and the wind mode
-                            // is usable. Mode 2 needs a nonzero TC intensity. Mode 1 needs a
-                            // loaded config and a nonzero ST intensity. In every other case the
+                            // is usable. GlobalWind needs a nonzero TC intensity. Tree_Creator needs
+                            // a loaded config and a nonzero ST intensity. In every other case the
                             // keyword is turned off. windStar is set on the tree whenever any
                             // material gets the keyword.
-                            if (starStatWind && this.treesPoolArray[pi].tree.windMode != 0)
+                            if (starStatWind && this.treesPoolArray[pi].tree.windMode != WindMode.NoWind)
                             {
-                                if (this.treesPoolArray[pi].tree.windMode == 2 && this.treesPoolArray[pi].tree.windIntensity_TC != 0)
+                                if (this.treesPoolArray[pi].tree.windMode == WindMode.GlobalWind && this.treesPoolArray[pi].tree.windIntensity_TC != 0)
                                 {
                                     this.treesPoolArray[pi].objsArray[i].materialsMesh[j].EnableKeyword("ENABLE_ALTWIND");
                                     this.treesPoolArray[pi].tree.windStar = true;
                                 }
-                                else if (this.treesPoolArray[pi].tree.windMode == 1 && this.treesPoolArray[pi].tree.loadedConfig && this.treesPoolArray[pi].tree.windIntensity_ST != 0)
+                                else if (this.treesPoolArray[pi].tree.windMode == WindMode.Tree_Creator && this.treesPoolArray[pi].tree.loadedConfig && this.treesPoolArray[pi].tree.windIntensity_ST != 0)
                                 {
                                     this.treesPoolArray[pi].objsArray[i].materialsMesh[j].EnableKeyword("ENABLE_ALTWIND");
                                     this.treesPoolArray[pi].tree.windStar = true;
@@ -218,14 +218,14 @@ namespace SydaLin.AltTrees
                             this.treesPoolArray [pi].objsArray [i].materialsMeshCrossFade [j].shaderKeywords = this.treesPoolArray [pi].objsArray [i].materialsMesh [j].shaderKeywords;
                             this.treesPoolArray [pi].objsArray [i].materialsMeshCrossFade [j].hideFlags=HideFlags.HideAndDontSave;
                             this.treesPoolArray [pi].objsArray [i].materialsMeshCrossFade [j].EnableKeyword("CROSSFADE");
-                            if (starStatWind && this.treesPoolArray[pi].tree.windMode != 0)
+                            if (starStatWind && this.treesPoolArray[pi].tree.windMode != WindMode.NoWind)
                             {
-                                if (this.treesPoolArray[pi].tree.windMode == 2 && this.treesPoolArray[pi].tree.windIntensity_TC != 0)
+                                if (this.treesPoolArray[pi].tree.windMode == WindMode.GlobalWind && this.treesPoolArray[pi].tree.windIntensity_TC != 0)
                                 {
                                     this.treesPoolArray[pi].objsArray[i].materialsMeshCrossFade[j].EnableKeyword("ENABLE_ALTWIND");
                                     this.treesPoolArray[pi].tree.windStar = true;
                                 }
-                                else if (this.treesPoolArray[pi].tree.windMode == 1 && this.treesPoolArray[pi].tree.loadedConfig && this.treesPoolArray[pi].tree.windIntensity_ST != 0)
+                                else if (this.treesPoolArray[pi].tree.windMode == WindMode.Tree_Creator && this.treesPoolArray[pi].tree.loadedConfig && this.treesPoolArray[pi].tree.windIntensity_ST != 0)
                                 {
                                     this.treesPoolArray[pi].objsArray[i].materialsMeshCrossFade[j].EnableKeyword("ENABLE_ALTWIND");
                                     this.treesPoolArray[pi].tree.windStar = true;
@@ -473,8 +473,6 @@ namespace SydaLin.AltTrees
                     }
 
                     altTreesMain.LogWarning("goTemp==null. Instantiate Collider pool. [" + treesPoolArray[pi].tree.name + "]");
-                    goTemp = null;
-
                     goTemp = Instantiate(treesPoolArray[pi].tree.colliders, vectTemp, Quaternion.identity);
                     goTemp.transform.parent = transform;
                     goTemp.hideFlags = HideFlags.DontSave;
@@ -495,8 +493,6 @@ namespace SydaLin.AltTrees
                 }
                 // An empty pool never blocks a request: a new instance is made straight from the
                 // prefab.
-                goTemp = null;
-
                 goTemp = Instantiate(treesPoolArray[pi].tree.colliders, vectTemp, Quaternion.identity);
                 goTemp.transform.parent = this.transform;
                 goTemp.hideFlags = HideFlags.DontSave;
@@ -534,8 +530,6 @@ namespace SydaLin.AltTrees
                     }
 
                     altTreesMain.LogWarning("goTemp==null. Instantiate BillboardCollider pool. [" + treesPoolArray[pi].tree.name + "]");
-                    goTemp = null;
-
                     goTemp = Instantiate(treesPoolArray[pi].tree.billboardColliders, vectTemp, Quaternion.identity);
                     goTemp.transform.parent = transform;
                     goTemp.hideFlags = HideFlags.DontSave;
@@ -547,8 +541,6 @@ namespace SydaLin.AltTrees
 
                     return goTemp;
                 }
-                goTemp = null;
-
                 goTemp = Instantiate(treesPoolArray[pi].tree.billboardColliders, vectTemp, Quaternion.identity);
                 goTemp.transform.parent = this.transform;
                 goTemp.hideFlags = HideFlags.DontSave;

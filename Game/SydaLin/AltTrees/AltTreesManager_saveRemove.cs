@@ -307,32 +307,32 @@ namespace SydaLin.AltTrees
 		/// are told to update.
 		/// </summary>
 		public bool removeTrees(Vector2 pos,float radius,AltTreesPatch at, List<int> removedTrees, List<int> removedTreesNoGroup, AltTree _tree=null){
-			bool isDestroy=false;
+			bool isRemoved=false;
 			for(int a=0;a<quads.Length;a++){
 				if(patches[a]!=null && patches[a].Equals(at)){
 					if(quads[a].removeTrees(pos,radius,at,removedTrees,removedTreesNoGroup,_tree)==true){
 						quads[a].goUpdateTrees();
-						isDestroy=true;
+						isRemoved=true;
 					}
 				}
 			}
-			return isDestroy;
+			return isRemoved;
 		}
 		/// <summary>
 		/// Rectangular variant. att is passed through to the quad along with the area given by pos,
 		/// sizeX and sizeZ.
 		/// </summary>
 		public bool removeTrees(AltTreesTrees[] att, Vector2 pos, float sizeX, float sizeZ, AltTreesPatch at, List<int> removedTrees, List<int> removedTreesNoGroup){
-			bool isDestroy=false;
+			bool isRemoved=false;
 			for(int a=0;a<quads.Length;a++){
 				if(patches[a]!=null && patches[a].Equals(at)){
 					if(quads[a].removeTrees(att, pos,sizeX,sizeZ,at,removedTrees,removedTreesNoGroup)==true){
 						quads[a].goUpdateTrees();
-						isDestroy=true;
+						isRemoved=true;
 					}
 				}
 			}
-			return isDestroy;
+			return isRemoved;
 		}
 
 		/// <summary>
@@ -493,7 +493,7 @@ namespace SydaLin.AltTrees
 				quadsToRender.Clear();
 
 				int initCol=0;
-				int initBollBoard=0;
+				int initBillboard=0;
 				// In play mode the largest collider counts seen in any pool are kept, for the
 				// sizing advice below.
 				for(a=0;a<treesPoolArray.Length;a++){
@@ -501,8 +501,8 @@ namespace SydaLin.AltTrees
 						if(treesPoolArray[a].collidersMaxCount>initCol){
 							initCol=treesPoolArray[a].collidersMaxCount;
 						}
-						if(treesPoolArray[a].colliderBillboardsMaxCount>initBollBoard){
-							initBollBoard=treesPoolArray[a].colliderBillboardsMaxCount;
+						if(treesPoolArray[a].colliderBillboardsMaxCount>initBillboard){
+							initBillboard=treesPoolArray[a].colliderBillboardsMaxCount;
 						}
 						Destroy(treesPoolArray[a].materialBillboard);
 						Destroy(treesPoolArray[a].materialBillboardGroup);
@@ -551,7 +551,7 @@ namespace SydaLin.AltTrees
 					// added, and the suggested max is 1.5 times that. For example, 500 becomes
 					// 550, with a max of 550 + 275 = 825.
 					initCol=Mathf.Clamp(initCol,40,3000);
-					initBollBoard=Mathf.Clamp(initBollBoard,40,3000);
+					initBillboard=Mathf.Clamp(initBillboard,40,3000);
 					
 					if(initCol>altTreesMain.altTreesManagerData.initCollidersCountPool){
 						initCol=Mathf.Clamp(initCol+Mathf.FloorToInt(initCol/10f),40,3000);
@@ -570,22 +570,22 @@ namespace SydaLin.AltTrees
 							+" to "+(initCol+Mathf.FloorToInt(initCol/2f))
 							+".");
 					}
-					if(initBollBoard>altTreesMain.altTreesManagerData.initColliderBillboardsCountPool){
-						initBollBoard=Mathf.Clamp(initBollBoard+Mathf.FloorToInt(initBollBoard/10f),40,3000);
+					if(initBillboard>altTreesMain.altTreesManagerData.initColliderBillboardsCountPool){
+						initBillboard=Mathf.Clamp(initBillboard+Mathf.FloorToInt(initBillboard/10f),40,3000);
 						altTreesMain.LogWarning("Recommended change \"Initial Billboard Collider Count\" from "
 							+altTreesMain.altTreesManagerData.initColliderBillboardsCountPool
-							+" to "+initBollBoard
+							+" to "+initBillboard
 							+", and \"Max Billboard Colliders Count\" from "
 							+altTreesMain.altTreesManagerData.colliderBillboardsPerOneMaxPool
-							+" to "+(initBollBoard+Mathf.FloorToInt(initBollBoard/2f))
+							+" to "+(initBillboard+Mathf.FloorToInt(initBillboard/2f))
 							+".");
 					}
-					else if(initBollBoard>altTreesMain.altTreesManagerData.colliderBillboardsPerOneMaxPool){
-						initBollBoard=Mathf.Clamp(
-							initBollBoard+Mathf.FloorToInt(initBollBoard/10f),40,3000);
+					else if(initBillboard>altTreesMain.altTreesManagerData.colliderBillboardsPerOneMaxPool){
+						initBillboard=Mathf.Clamp(
+							initBillboard+Mathf.FloorToInt(initBillboard/10f),40,3000);
 						altTreesMain.LogWarning("Recommended change \"Max Billboard Colliders Count\" from "
 							+altTreesMain.altTreesManagerData.colliderBillboardsPerOneMaxPool
-							+" to "+(initBollBoard+Mathf.FloorToInt(initBollBoard/2f))
+							+" to "+(initBillboard+Mathf.FloorToInt(initBillboard/2f))
 							+".");
 					}
 				}

@@ -222,7 +222,7 @@ namespace SydaLin.AltTrees {
 			if(altTreesMain.altTreesManagerData.drawDebugPatches!=altTreesMain.altTreesManagerData.drawDebugPatchesStar){
 				for(int i=0; i<patches.Length; i++){
 					if(patches[i]!=null && quads[i]!=null){
-						quads[i].checkDebugPutches(altTreesMain.altTreesManagerData.drawDebugPatches);
+						quads[i].checkDebugPatches(altTreesMain.altTreesManagerData.drawDebugPatches);
 					}
 				}
 				altTreesMain.altTreesManagerData.drawDebugPatchesStar=altTreesMain.altTreesManagerData.drawDebugPatches;
@@ -234,7 +234,7 @@ namespace SydaLin.AltTrees {
 					if(patches!=null && patches.Length>AltTreesQuad.objsToInit[0].patchID && patches[AltTreesQuad.objsToInit[0].patchID]!=null && patches[AltTreesQuad.objsToInit[0].patchID].draw){
 #if UNITY_EDITOR
 						if(Application.isEditor && AltTreesQuad.objsToInit[0].rendersDebug==null){
-							GameObject goCubeTemp=Instantiate(goCubeDebug) as GameObject;
+							GameObject goCubeTemp=Instantiate(goCubeDebug);
 							goCubeTemp.transform.position=new Vector3(AltTreesQuad.objsToInit[0].pos.x,1,AltTreesQuad.objsToInit[0].pos.y);
 							goCubeTemp.transform.localScale=new Vector3(AltTreesQuad.objsToInit[0].size, 4, AltTreesQuad.objsToInit[0].size);
 							propBlock.Clear();

@@ -86,13 +86,6 @@ namespace SydaLin.AltTrees
     }
 
     /// <summary>
-    /// The type of the manager's unused objBillboardTemp field; nothing else refers to it.
-    /// </summary>
-    public class objBillboardPool
-    {
-    }
-
-    /// <summary>
     /// The component on a tree object in edit mode: which tree it stands for, and its hues and
     /// scale as they were, to see what the user changed.
     /// </summary>

@@ -489,13 +489,13 @@ namespace SydaLin.AltTrees
                     q.unlockQuads();
         }
 
-        public void checkDebugPutches(bool isOn)
+        public void checkDebugPatches(bool isOn)
         {
             if (rendersDebug != null)
                 rendersDebug.SetActive(isOn);
             if (quads != null)
                 foreach (AltTreesQuad q in quads)
-                    q.checkDebugPutches(isOn);
+                    q.checkDebugPatches(isOn);
         }
 
         /// <summary>
