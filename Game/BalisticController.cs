@@ -1122,42 +1122,38 @@ public class BalisticController : MonoBehaviour
         }
         // Clock hour from degrees at 30° per hour, e.g. 90° → 12 − 3 = 9 H. An hour of 0 is shown
         // as 12.
-        var HTable = Mathf.Round(12f - ((float)windDegrees / 30f));
+        var HTable = Mathf.Round(12f - (windDegrees / 30f));
         if (HTable == 0)
         {
             HTable = 12;
         }
-            var windCos = Mathf.Round(windDegrees);
-        optionBalistic[128].GetComponent<Text>().GetComponentInChildren<Text>().text = (HTable+" H").ToString();
+        optionBalistic[128].GetComponent<Text>().GetComponentInChildren<Text>().text = (HTable+" H");
         if (Main.IsWindMph)
         {
             optionBalistic[127].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValue).ToString() + (" mPh");
-            optionBalistic[129].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValue).ToString() + (" x SIN ( "+windCos+" °)");
+            optionBalistic[129].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValue).ToString() + (" x SIN ( "+windDegrees+" °)");
             optionBalistic[130].GetComponent<Text>().GetComponentInChildren<Text>().text = (Main.windValueFullEffect).ToString() + (" mPh");//windValue corrigée du bon vent du joueur
             // Table row for the target distance at 10 units per row, e.g. 503 → 50, and at least row
             // 1. It must stay below the table length or the read throws.
-            var DivideARound = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée
-            float GetWind = WindTable[DivideARound];
+            var tableRow = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée
+            float GetWind = WindTable[tableRow];
             // Drift = effective wind × table drift / 5, so the table entry is treated as drift per
             // 5 mph, e.g. 10 mph × 4 in / 5 → 8 in.
             Main.DecalageBulletDirection = Mathf.Round((Main.windValueFullEffect * GetWind )/5f);
-            float huntingmakesyoubetter = (Main.windValueFullEffect * GetWind )/ 5f;
+            float correctionDirection = (Main.windValueFullEffect * GetWind )/ 5f;
             // Converts the drift to MOA at the row distance (1.0475 in per 100), then rounds to a
             // quarter MOA, e.g. 1.13 → 1.25.
-            huntingmakesyoubetter = (Mathf.Round(huntingmakesyoubetter / (0.010475f * (float)(DivideARound) * 10f) / 0.25f)) * 0.25f;
+            correctionDirection = (Mathf.Round(correctionDirection / (0.010475f * tableRow * 10f) / 0.25f)) * 0.25f;
             // Quarter-MOA clicks, so 1.25 MOA → 5 clicks, in both branches.
-            Main.DecalageTotalBulletDirectionClic = huntingmakesyoubetter * 4f;
-                if (Main.IsMOA == false)//si mils change le clic de mon string huntingmakgesyoubetter
+            Main.DecalageTotalBulletDirectionClic = correctionDirection * 4f;
+                if (Main.IsMOA == false)//si mils change le clic de mon string correctionDirection
                 {
                 // 0.293 MOA per step turns the MOA figure into a rounded mil-click count, e.g.
                 // 1.25 → 4.
-                huntingmakesyoubetter = Mathf.Round(huntingmakesyoubetter / 0.293f);
+                correctionDirection = Mathf.Round(correctionDirection / 0.293f);
                 }
-            var DivideARoundB= Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée à la hauteur de  Bullet
-            Main.DecalageBulletHauteur = BulletPathArray[DivideARoundB];
             // Same quarter-MOA rounding as the windage, using the bullet path at the target row.
-            // It overwrites the raw value read just before.
-            Main.DecalageBulletHauteur = (Mathf.Round(BulletPathArray[DivideARoundB] / (0.010475f *(float)(DivideARoundB)*10f) / 0.25f)) * 0.25f;
+            Main.DecalageBulletHauteur = (Mathf.Round(BulletPathArray[tableRow] / (0.010475f * tableRow * 10f) / 0.25f)) * 0.25f;
             if (Main.IsMOA==true)
             {
             Main.DecalageTotalBulletHauteurClic = Main.DecalageBulletHauteur*4;
@@ -1185,15 +1181,15 @@ public class BalisticController : MonoBehaviour
         // Shown negated, so the sign in the formula text is the reverse of the stored drift.
         optionBalistic[131].GetComponent<Text>().GetComponentInChildren<Text>().text = ((Main.windValueFullEffect).ToString()+"x("+ GetWind + "/5) = "+ (Main.DecalageBulletDirection * -1f).ToString());
      
-            if (huntingmakesyoubetter >= 0)
+            if (correctionDirection >= 0)
             {
-               optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("→ " + (Mathf.Abs(huntingmakesyoubetter)).ToString("#.00"));
+               optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("→ " + (Mathf.Abs(correctionDirection)).ToString("#.00"));
             }
-            if (huntingmakesyoubetter <= 0)
+            if (correctionDirection <= 0)
             {
-                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("← " + (Mathf.Abs(huntingmakesyoubetter)).ToString("#.00"));
+                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("← " + (Mathf.Abs(correctionDirection)).ToString("#.00"));
             }
-            if (huntingmakesyoubetter == 0)
+            if (correctionDirection == 0)
             {
                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = (" 0 ");
             }
@@ -1210,21 +1206,19 @@ public class BalisticController : MonoBehaviour
         if (!Main.IsWindMph)
         {
             optionBalistic[127].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue * 0.44704f)).ToString() + (" m/s");
-            optionBalistic[129].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue * 0.44704f)).ToString() + (" x COS ( " + windCos + " °)");
+            optionBalistic[129].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValue * 0.44704f)).ToString() + (" x COS ( " + windDegrees + " °)");
             optionBalistic[130].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValueFullEffect * 0.44704f)).ToString() + (" m/s");//windValue corrigée du bon vent du joueur
-            var DivideARound = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée
-            float GetWind = WindTable[DivideARound];
+            var tableRow = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée
+            float GetWind = WindTable[tableRow];
             Main.DecalageBulletDirection = Mathf.Round((Main.windValueFullEffect * GetWind) / 5f);
-            float huntingmakesyoubetter = (Main.windValueFullEffect * GetWind) / 5f;
-            huntingmakesyoubetter = (Mathf.Round(huntingmakesyoubetter / (0.010475f * (float)(DivideARound) * 10f) / 0.25f)) * 0.25f;
-            Main.DecalageTotalBulletDirectionClic = huntingmakesyoubetter * 4f;
-            if (Main.IsMOA == false)//si mils change le clic de mon string huntingmakgesyoubetter
+            float correctionDirection = (Main.windValueFullEffect * GetWind) / 5f;
+            correctionDirection = (Mathf.Round(correctionDirection / (0.010475f * tableRow * 10f) / 0.25f)) * 0.25f;
+            Main.DecalageTotalBulletDirectionClic = correctionDirection * 4f;
+            if (Main.IsMOA == false)//si mils change le clic de mon string correctionDirection
             {
-                huntingmakesyoubetter = Mathf.Round(huntingmakesyoubetter / 0.293f);
+                correctionDirection = Mathf.Round(correctionDirection / 0.293f);
             }
-            var DivideARoundB = Mathf.Max(1, Mathf.FloorToInt(Mathf.Round(Main.TargetDistanceTelemetry / 10f)));//pour donner la bonne valeur par 10m a la distance centralisée à la hauteur de  Bullet
-            Main.DecalageBulletHauteur = BulletPathArray[DivideARoundB];
-            Main.DecalageBulletHauteur = (Mathf.Round(BulletPathArray[DivideARoundB] / (0.010475f * (float)(DivideARoundB) * 10f) / 0.25f)) * 0.25f;
+            Main.DecalageBulletHauteur = (Mathf.Round(BulletPathArray[tableRow] / (0.010475f * tableRow * 10f) / 0.25f)) * 0.25f;
             if (Main.IsMOA == false)//si mils change le string vertical clic
             {
                 Main.DecalageBulletHauteur = Mathf.Round(Main.DecalageBulletHauteur / 0.293f);
@@ -1247,15 +1241,15 @@ public class BalisticController : MonoBehaviour
             // drift still uses /5 as in the yard branch.
             optionBalistic[131].GetComponent<Text>().GetComponentInChildren<Text>().text = (Mathf.Round(Main.windValueFullEffect * 0.44704f)).ToString() +"x("+ (Mathf.Round(GetWind / 0.44704f)).ToString() + "/2) = " + (Main.DecalageBulletDirection * -1f).ToString();
 
-            if (huntingmakesyoubetter >= 0)
+            if (correctionDirection >= 0)
             {
-                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("→ " + (Mathf.Abs(huntingmakesyoubetter)).ToString("#.00"));
+                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("→ " + (Mathf.Abs(correctionDirection)).ToString("#.00"));
             }
-            if (huntingmakesyoubetter <= 0)
+            if (correctionDirection <= 0)
             {
-                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("← " + (Mathf.Abs(huntingmakesyoubetter)).ToString("#.00"));
+                optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = ("← " + (Mathf.Abs(correctionDirection)).ToString("#.00"));
             }
-            if (huntingmakesyoubetter == 0)
+            if (correctionDirection == 0)
             {
                 optionBalistic[132].GetComponent<Text>().GetComponentInChildren<Text>().text = (" 0 ");
             }

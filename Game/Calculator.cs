@@ -116,13 +116,9 @@ public class Calculator : MonoBehaviour
             // so -45.
             myCalculatorData.valDecallageY = myCalculatorData.DropTable[indexA / 100] + mesurInter;
 
-            float valeurPrecedente = myCalculatorData.valDecallageY; //valeur de la variable déclalage
-
             float valeurTourrelleY = myCalculatorData.GetTourrelleY() * distance / 100;//valeur affiché sur la tourrelle Y
 
-            float ValeurManuelle = myCalculatorData.valDecallageY + valeurTourrelleY;
-
-            myCalculatorData.valDecallageY = ValeurManuelle;
+            myCalculatorData.valDecallageY += valeurTourrelleY;
 
         }
 
@@ -159,11 +155,7 @@ public class Calculator : MonoBehaviour
 
             float valeurTourrelleX = myCalculatorData.GetTourrelleX() * distance / 100;//valeur affiché sur la tourrelle X
 
-            float ValeurManuelle = myCalculatorData.valDecallageX;
-
-            float valeurdecalageX = valeurTourrelleX + ValeurManuelle;
-
-            myCalculatorData.valDecallageX = valeurdecalageX;
+            myCalculatorData.valDecallageX += valeurTourrelleX;
 
 
         }

@@ -1108,7 +1108,7 @@ public class TableCreator : MonoBehaviour
             windage_adjust_moa[18] = Mathf.Round(windage_adjust_moa[17] + windage_adjust_moa[17] / 10);
             windage_adjust_moa[19] = Mathf.Round(windage_adjust_moa[18] + windage_adjust_moa[18] / 10);
             windage_adjust_moa[20] = Mathf.Round(windage_adjust_moa[19] + windage_adjust_moa[19] / 10);
-            windage_adjust_moa[21] = Mathf.Round(windage_adjust_moa[21] + windage_adjust_moa[21] / 10);
+            windage_adjust_moa[21] = Mathf.Round(windage_adjust_moa[20] + windage_adjust_moa[20] / 10);
 
             float[] drop_mils = new float[22];
             drop_mils[0] = Mathf.Round(Mathf.Abs(G7a[5]));
@@ -1143,16 +1143,16 @@ public class TableCreator : MonoBehaviour
             {
                 // Picks the coarse entry at the zero range, measured in hundreds. For example, 200
                 // gives index 2. zeroRange must stay below 2200 to stay inside drop_mils.
-                int temp2 = Mathf.FloorToInt(zeroRange / 100f);
+                int zeroRow = Mathf.FloorToInt(zeroRange / 100f);
 
-                float temp3 = drop_mils[temp2];
+                float zeroDrop = drop_mils[zeroRow];
 
                 // This is the sight-line slope in MOA per hundred, with 1.047 inches per MOA at
                 // 100 yards. For example, with drop 4 at 200 and scope height 1.09, the slope is
                 // 5.09 / 2 / 1.047 ≈ 2.431. At x = 200 that gives −4 − 1.09 + 2 × 2.431 × 1.047 ≈
                 // 0, so the path crosses the sight line at the zero range. A zeroRange of 0 makes
                 // the slope infinite.
-                float slope = (temp3 + scopeHeight) / (zeroRange / 100f) / 1.047f;
+                float slope = (zeroDrop + scopeHeight) / (zeroRange / 100f) / 1.047f;
                 float Truing_method = Mathf.Round(-drop_mils[x / 100] - scopeHeight + x / 100 * slope * 1.047f);
                 drop_adjust_moa[x / 100] = Truing_method;
             }
@@ -1167,13 +1167,13 @@ public class TableCreator : MonoBehaviour
             // on the multiple of ten, and the later block wins.
             for (int i = 1; i <= 19; i++)
             {
-                float _oet = drop_adjust_moa[i];
-                float o_et = drop_adjust_moa[i - 1];
-                float oet_ = (_oet - o_et) / 10;
+                float current = drop_adjust_moa[i];
+                float previous = drop_adjust_moa[i - 1];
+                float fineStep = (current - previous) / 10;
                 for (int j = 0; j <= 10; j++)
                 {
                     int index = i * 10 + j;
-                    float value = (float)Mathf.Round(drop_adjust_moa[i] + oet_ * j);
+                    float value = Mathf.Round(drop_adjust_moa[i] + fineStep * j);
                     // The sign is flipped only when zeroRange is above 100. At or below 100, the
                     // path keeps the sign computed above.
                     if (zeroRange <= 100)
@@ -1213,13 +1213,13 @@ public class TableCreator : MonoBehaviour
 
             for (int i = 1; i <= 19; i++)
             {
-                float _airDensity = drop_mils[i];
-                float airDensity = drop_mils[i - 1];
-                float airDensity_ = (_airDensity - airDensity) / 10;
+                float current = drop_mils[i];
+                float previous = drop_mils[i - 1];
+                float fineStep = (current - previous) / 10;
                 for (int j = 0; j <= 10; j++)
                 {
                     int index = i * 10 + j;
-                    float value = (float)Mathf.Round(drop_mils[i] + airDensity_ * j);
+                    float value = Mathf.Round(drop_mils[i] + fineStep * j);
                     Drop[index] = value;
                 }
             }
@@ -1231,13 +1231,13 @@ public class TableCreator : MonoBehaviour
 
             for (int i = 1; i <= 19; i++)
             {
-                float _step = windage_adjust_moa[i];
-                float step = windage_adjust_moa[i - 1];
-                float _step_ = (_step - step) / 10;
+                float current = windage_adjust_moa[i];
+                float previous = windage_adjust_moa[i - 1];
+                float fineStep = (current - previous) / 10;
                 for (int j = 0; j <= 10; j++)
                 {
                     int index = i * 10 + j;
-                    float value = (float)Mathf.Round(windage_adjust_moa[i] + _step_ * j);
+                    float value = Mathf.Round(windage_adjust_moa[i] + fineStep * j);
                     Wind[index] = value;
                 }
             }
@@ -1247,19 +1247,19 @@ public class TableCreator : MonoBehaviour
             // rule as the other tables.
             for (int i = 1; i <= 29; i++)
             {
-                float _step = velocity_data[i];
-                float step = velocity_data[i - 1];
-                float _step_ = (_step - step) / 10;
+                float current = velocity_data[i];
+                float previous = velocity_data[i - 1];
+                float fineStep = (current - previous) / 10;
                 for (int j = 0; j <= 10; j++)
                 {
                     int index = i * 10 + j;
-                    float value = (float)Mathf.Round(velocity_data[i] + _step_ * j);
+                    float value = Mathf.Round(velocity_data[i] + fineStep * j);
                     Velocity[index] = value;
                     // Only the i = 1 block also back-fills indices 0 to 10 from velocity_data[0].
                     // This is why Velocity, unlike the other tables, has values below index 10.
                     if (i == 1)
                     {
-                        value = (float)Mathf.Round(velocity_data[0] + _step_ * j);
+                        value = Mathf.Round(velocity_data[0] + fineStep * j);
                         Velocity[j] = value;
                     }
                 }
